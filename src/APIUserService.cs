@@ -21,10 +21,10 @@ namespace BLL
             {
                 // A row matches if either the account or the phone equals the input, so one login
                 // field can hold both values. Only users with IsPost true qualify, and the
-                // password is compared after Funs.EncryptionPassword, never in plain form.
+                // password is compared after Sys_UserService.EncryptionPassword, never in plain form.
                 var user = from x in db.Sys_User
                            where (x.Account == userInfo.Account || x.Phone== userInfo.Phone) && x.IsPost == true
-                            && x.Password == Funs.EncryptionPassword(userInfo.Password)
+                            && x.Password == Sys_UserService.EncryptionPassword(userInfo.Password)
                            select new Model.UserItem
                            {
                                // UnitName comes from a correlated subquery, so a user with no

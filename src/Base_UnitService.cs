@@ -155,9 +155,16 @@ namespace BLL
         /// <returns></returns>
         public static string ConvertUnitTypeStr(object unitType)
         {
-            // Always returns an empty string whatever is passed in.
             string unitTypeStr = string.Empty;
-           
+            if (unitType != null)
+            {
+                string unitTypeId = unitType.ToString();
+                var getUnitType = Funs.DB.Base_UnitType.FirstOrDefault(x => x.UnitTypeId == unitTypeId);
+                if (getUnitType != null)
+                {
+                    unitTypeStr = getUnitType.UnitTypeName;
+                }
+            }
             return unitTypeStr;
         }
 

@@ -139,7 +139,7 @@ namespace BLL
         /// <returns>默认显示到桌面的菜单</returns>
         public static string[] GetDeskDesktopMenuId(string menuModule)
         {
-            return null;
+            return (from x in Funs.DB.Sys_Menu where x.MenuModule == menuModule && x.IsUse == true orderby x.SortIndex select x.MenuId).ToArray();
         }
 
         #region 抽取权限方法

@@ -23,6 +23,7 @@ namespace BLL.Email_Send
             newAction.EmailStatus = email_SendLog.EmailStatus;
             newAction.CreateTime = email_SendLog.CreateTime;
             newAction.CreateName = email_SendLog.CreateName;
+            newAction.ErrorMsg = email_SendLog.ErrorMsg;
             Funs.DB.Email_SendLog.InsertOnSubmit(newAction);
             Funs.DB.SubmitChanges();
         }
