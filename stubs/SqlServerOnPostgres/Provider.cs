@@ -20,9 +20,6 @@ namespace SqlServerOnPostgres
         public override DbConnection CreateConnection() { return new PgSqlConnection(); }
         public override DbCommand CreateCommand() { return new PgSqlCommand(); }
         public override DbParameter CreateParameter() { return new NpgsqlParameter(); }
-        public override DbConnectionStringBuilder CreateConnectionStringBuilder() { return new NpgsqlConnectionStringBuilder(); }
-        public override DbDataAdapter CreateDataAdapter() { return new PgSqlDataAdapter(); }
-        public override bool CanCreateDataSourceEnumerator { get { return false; } }
     }
 
     /// <summary>Connection; the connection string is Npgsql's (Host=…;Port=…;Database=…;Username=…;Password=…).</summary>
@@ -68,16 +65,9 @@ namespace SqlServerOnPostgres
             return new PgSqlTransaction(this, tx);
         }
 
-        public new PgSqlTransaction BeginTransaction() { return (PgSqlTransaction)BeginDbTransaction(IsolationLevel.Unspecified); }
-        public new PgSqlTransaction BeginTransaction(IsolationLevel il) { return (PgSqlTransaction)BeginDbTransaction(il); }
 
         protected override DbCommand CreateDbCommand() { return new PgSqlCommand { Connection = this }; }
-        public new PgSqlCommand CreateCommand() { return (PgSqlCommand)CreateDbCommand(); }
 
-        public override void EnlistTransaction(System.Transactions.Transaction transaction) { inner.EnlistTransaction(transaction); }
-        public override DataTable GetSchema() { return inner.GetSchema(); }
-        public override DataTable GetSchema(string collectionName) { return inner.GetSchema(collectionName); }
-        public override DataTable GetSchema(string collectionName, string[] restrictionValues) { return inner.GetSchema(collectionName, restrictionValues); }
 
         protected override DbProviderFactory DbProviderFactory { get { return PgSqlClientFactory.Instance; } }
 
@@ -223,13 +213,6 @@ namespace SqlServerOnPostgres
             }
         }
 
-        /// <summary>The PostgreSQL text this command runs.</summary>
-        public string GetPostgresText()
-        {
-            List<KeyValuePair<string, DbParameter>> args;
-            return BuildText(out args);
-        }
-
         // The parameters sent, by bare name; an untyped null is written into the text as NULL,
         // so that each place it is used takes its type from there (as "@p IS NULL OR col = @p" needs).
         string BuildText(out List<KeyValuePair<string, DbParameter>> args)
@@ -318,13 +301,6 @@ namespace SqlServerOnPostgres
         {
             get { return GetParameter(name); }
             set { SetParameter(name, value); }
-        }
-
-        public NpgsqlParameter AddWithValue(string parameterName, object value)
-        {
-            var p = new NpgsqlParameter(parameterName, value ?? DBNull.Value);
-            items.Add(p);
-            return p;
         }
 
         static DbParameter Check(object value)
@@ -498,12 +474,5 @@ namespace SqlServerOnPostgres
             }
             base.Dispose(disposing);
         }
-    }
-
-    /// <summary>Data adapter over PgSqlCommand (DataAdapter.Fill).</summary>
-    public sealed class PgSqlDataAdapter : DbDataAdapter
-    {
-        public PgSqlDataAdapter() { }
-        public PgSqlDataAdapter(DbCommand selectCommand) { SelectCommand = selectCommand; }
     }
 }
