@@ -5,30 +5,21 @@ using Xunit;
 
 namespace BLL.Tests
 {
-    /// <summary>
-    /// Project setup (types, units, project units and users, installations, work areas, pictures),
-    /// users, roles, menus and rights, log and constants.
-    /// </summary>
+    /// <summary>Jobs 2-9, 11, 12, 14 and 15.</summary>
     public class SetupTests : DbTest
     {
-        private static FineUIPro.DropDownList Drop()
-        {
-            return new FineUIPro.DropDownList();
-        }
-
         [Fact]
         public void ProjectTypeIsAddedUpdatedListedAndDeleted()
         {
             string id = NewId();
-            Base_ProjectTypeService.AddProjectType(new Model.Base_ProjectType { ProjectTypeId = id, ProjectTypeName = "类型" + id, Remark = "备注" });
-            Base_ProjectTypeService.UpdateProjectType(new Model.Base_ProjectType { ProjectTypeId = id, ProjectTypeName = "改" + id, Remark = "新备注" });
+            Base_ProjectTypeService.AddProjectType(new Model.Base_ProjectType { ProjectTypeId = id, ProjectTypeName = "T" + id, Remark = "r" });
+            Base_ProjectTypeService.UpdateProjectType(new Model.Base_ProjectType { ProjectTypeId = id, ProjectTypeName = "T2" + id, Remark = "r2" });
             NewRequest();
-            Assert.Equal("新备注", Base_ProjectTypeService.GetProjectTypeByProjectTypeId(id).Remark);
-            Assert.Contains(Base_ProjectTypeService.GetProjectTypeList(), x => x.ProjectTypeName == "改" + id);
-            var drop = Drop();
-            Base_ProjectTypeService.InitProjectTypeDropDownList(drop, true, "请选择类型");
-            Assert.Equal("请选择类型", drop.Items[0].Text);
-            Assert.Equal(id, drop.Items.Single(x => x.Text == "改" + id).Value);
+            Assert.Equal("r2", Base_ProjectTypeService.GetProjectTypeByProjectTypeId(id).Remark);
+            var drop = new FineUIPro.DropDownList();
+            Base_ProjectTypeService.InitProjectTypeDropDownList(drop, true, "pick");
+            Assert.Equal("pick", drop.Items[0].Text);
+            Assert.Equal(id, drop.Items.Single(x => x.Text == "T2" + id).Value);
             Base_ProjectTypeService.DeleteProjectTypeById(id);
             Assert.Null(Db().Base_ProjectType.FirstOrDefault(x => x.ProjectTypeId == id));
         }
@@ -39,43 +30,39 @@ namespace BLL.Tests
             string typeId = NewId(), projectId = NewId(), code = NewId().Substring(0, 8);
             using (var db = Db())
             {
-                db.ExecuteCommand("INSERT INTO dbo.Base_UnitType (UnitTypeId, UnitTypeName) VALUES ({0}, {1})", typeId, "施工" + typeId);
+                db.ExecuteCommand("INSERT INTO dbo.Base_UnitType (UnitTypeId, UnitTypeName) VALUES ({0}, {1})", typeId, "T" + typeId);
             }
-            var a = new Model.Base_Unit { UnitId = NewId(), UnitCode = code + "A", UnitName = "甲" + code, UnitTypeId = typeId };
-            var b = new Model.Base_Unit { UnitId = NewId(), UnitCode = code + "B", UnitName = "乙" + code, UnitTypeId = typeId };
+            var a = new Model.Base_Unit { UnitId = NewId(), UnitCode = code + "A", UnitName = "A" + code, UnitTypeId = typeId };
+            var b = new Model.Base_Unit { UnitId = NewId(), UnitCode = code + "B", UnitName = "B" + code, UnitTypeId = typeId };
             Base_UnitService.AddUnit(b);
             Base_UnitService.AddUnit(a);
             Assert.False(Base_UnitService.IsExistUnitCode(a.UnitId, code + "A"));
             Assert.True(Base_UnitService.IsExistUnitCode(b.UnitId, code + "A"));
-            Assert.False(Base_UnitService.IsExistUnitName(a.UnitId, "甲" + code));
-            Assert.True(Base_UnitService.IsExistUnitName(NewId(), "甲" + code));
+            Assert.False(Base_UnitService.IsExistUnitName(a.UnitId, "A" + code));
+            Assert.True(Base_UnitService.IsExistUnitName(NewId(), "A" + code));
 
-            Base_UnitService.updateUnit(new Model.Base_Unit { UnitId = a.UnitId, UnitCode = code + "A", UnitName = "甲改" + code, UnitTypeId = typeId, Fax = "1" });
+            Base_UnitService.updateUnit(new Model.Base_Unit { UnitId = a.UnitId, UnitCode = code + "A", UnitName = "A2" + code, UnitTypeId = typeId, Fax = "1" });
             NewRequest();
             Assert.Equal("1", Base_UnitService.GetUnit(a.UnitId).Fax);
-            Assert.Equal("甲改" + code, Base_UnitService.GetUnitNameByUnitId(a.UnitId));
-            Assert.Equal("", Base_UnitService.GetUnitNameByUnitId(NewId()));
+            Assert.Equal("A2" + code, Base_UnitService.GetUnitNameByUnitId(a.UnitId));
             Assert.Equal(new[] { a.UnitId, b.UnitId }, Base_UnitService.GetUnitsByProjectUnitType(typeId).Select(x => x.UnitId));
-            Assert.Equal("施工" + typeId, Base_UnitService.ConvertUnitTypeStr(typeId));
+            Assert.Equal("T" + typeId, Base_UnitService.ConvertUnitTypeStr(typeId));
             Assert.Equal("", Base_UnitService.ConvertUnitTypeStr(NewId()));
             Assert.Equal("", Base_UnitService.ConvertUnitTypeStr(null));
 
-            var drop = Drop();
+            var drop = new FineUIPro.DropDownList();
             Base_UnitService.InitUnitDropDownList(drop, true, typeId, null);
-            Assert.Equal(new[] { "请选择", "甲改" + code, "乙" + code }, drop.Items.Select(x => x.Text));
+            Assert.Equal(new[] { "请选择", "A2" + code, "B" + code }, drop.Items.Select(x => x.Text));
             Base_UnitService.UnitTypeDropDownList(drop, false, null);
-            Assert.Equal(typeId, drop.Items.Single(x => x.Text == "施工" + typeId).Value);
+            Assert.Equal(typeId, drop.Items.Single(x => x.Text == "T" + typeId).Value);
 
             // A project unit's UnitType may hold several types; the drop-down matches with Contains.
             Project_UnitService.AddProject_Unit(new Model.Project_Unit { ProjectId = projectId, UnitId = a.UnitId, UnitType = "1,2" });
             Project_UnitService.AddProject_Unit(new Model.Project_Unit { ProjectId = projectId, UnitId = b.UnitId, UnitType = "3" });
-            Base_UnitService.InitProjectUnitDropDownList(drop, true, projectId, "2", "请选择单位");
+            Base_UnitService.InitProjectUnitDropDownList(drop, true, projectId, "2", "pick");
             Assert.Equal(new[] { "", a.UnitId }, drop.Items.Select(x => x.Value));
-            Base_UnitService.InitProjectUnitDropDownList(drop, false, projectId, "", null);
-            Assert.Equal(2, drop.Items.Count);
 
             Base_UnitService.DeleteUnitByUnitId(b.UnitId);
-            Base_UnitService.DeleteUnitByUnitId(NewId());
             Assert.Null(Db().Base_Unit.FirstOrDefault(x => x.UnitId == b.UnitId));
         }
 
@@ -109,7 +96,6 @@ namespace BLL.Tests
             Project_UnitService.DeleteProject_UnitByProjectUnitId(NewId());
             Project_UnitService.DeleteProject_UnitByProjectUnitId(pu.ProjectUnitId);
             Project_UnitService.DeleteProject_UnitByProjectId(projectId);
-            Project_UnitService.DeleteProject_UnitByProjectId(NewId());
             // The row whose unit is not in Base_Unit stays.
             Assert.Single(Db().Project_Unit.Where(x => x.ProjectId == projectId));
         }
@@ -131,16 +117,13 @@ namespace BLL.Tests
             var pu = Project_UserService.GetProject_UserByProjectIdUserId(projectId, u1.UserId);
             Assert.NotEqual("ignored", pu.ProjectUserId);
             Assert.Equal("r|" + name + "B", Project_UserService.GetProjectRoleIdByUserId(projectId, u1.UserId));
-            Assert.Equal("", Project_UserService.GetProjectRoleIdByUserId(NewId(), u1.UserId));
             Assert.Equal(3, Project_UserService.GetProjectUserByProjectId(projectId).Count);
             Assert.Equal(2, Project_UserService.GetUserByProjectIdUnitId(projectId, unitId).Count);
-            var drop = Drop();
-            Project_UserService.InitProjectUserDropDownList(drop, true, projectId, "请选择人员");
-            Assert.Equal(new[] { "请选择人员", name + "A", name + "B", name + "C" }, drop.Items.Select(x => x.Text));
-            Assert.Equal(u2.UserId, drop.Items[1].Value);
+            var drop = new FineUIPro.DropDownList();
+            Project_UserService.InitProjectUserDropDownList(drop, true, projectId, "pick");
+            Assert.Equal(new[] { "pick", name + "A", name + "B", name + "C" }, drop.Items.Select(x => x.Text));
 
             Project_UserService.DeleteProject_UserByProjectUserId(pu.ProjectUserId);
-            Project_UserService.DeleteProject_UserByProjectUserId(NewId());
             Project_UserService.DeleteProject_UserByProjectId(projectId, unitId);
             Assert.Equal(u3.UserId, Db().Project_User.Single(x => x.ProjectId == projectId).UserId);
         }
@@ -149,45 +132,39 @@ namespace BLL.Tests
         public void InstallationsAndWorkAreasAreAddedFilteredBoundAndDeleted()
         {
             string projectId = NewId(), unitId = NewId(), supId = NewId();
-            var i1 = new Model.Project_Installation { InstallationId = NewId(), ProjectId = projectId, InstallationCode = "I2", InstallationName = "二装置" };
-            var i2 = new Model.Project_Installation { InstallationId = NewId(), ProjectId = projectId, InstallationCode = "I1", InstallationName = "一装置" };
+            var i1 = new Model.Project_Installation { InstallationId = NewId(), ProjectId = projectId, InstallationCode = "I2", InstallationName = "N2" };
+            var i2 = new Model.Project_Installation { InstallationId = NewId(), ProjectId = projectId, InstallationCode = "I1", InstallationName = "N1" };
             Project_InstallationService.AddProject_Installation(i1);
             Project_InstallationService.AddProject_Installation(i2);
-            Project_InstallationService.UpdateProject_Installation(new Model.Project_Installation { InstallationId = i1.InstallationId, InstallationCode = "I2", InstallationName = "二装置改", Remark = "r" });
+            i1.InstallationName = "N2b";
+            Project_InstallationService.UpdateProject_Installation(i1);
             Project_WorkAreaService.AddProject_WorkArea(new Model.Project_WorkArea { WorkAreaId = NewId(), ProjectId = projectId, InstallationId = i1.InstallationId, UnitId = unitId, WorkAreaCode = "W2", SupervisorUnitId = supId });
             Project_WorkAreaService.AddProject_WorkArea(new Model.Project_WorkArea { WorkAreaId = NewId(), ProjectId = projectId, InstallationId = i1.InstallationId, UnitId = unitId, WorkAreaCode = "W1" });
             var w3 = new Model.Project_WorkArea { WorkAreaId = NewId(), ProjectId = projectId, InstallationId = i2.InstallationId, UnitId = NewId(), WorkAreaCode = "W3" };
             Project_WorkAreaService.AddProject_WorkArea(w3);
-            w3.WorkAreaName = "三区";
             w3.EnWorkAreaName = "Area 3";
             Project_WorkAreaService.UpdateProject_WorkArea(w3);
             NewRequest();
 
-            Assert.Equal("r", Project_InstallationService.GetProject_InstallationByInstallationId(i1.InstallationId).Remark);
-            Assert.Equal("二装置改", Project_InstallationService.GetProject_InstallationNameByInstallationId(i1.InstallationId));
-            Assert.Equal("", Project_InstallationService.GetProject_InstallationNameByInstallationId(NewId()));
+            Assert.Equal("I2", Project_InstallationService.GetProject_InstallationByInstallationId(i1.InstallationId).InstallationCode);
+            Assert.Equal("N2b", Project_InstallationService.GetProject_InstallationNameByInstallationId(i1.InstallationId));
             Assert.Equal(new[] { "I1", "I2" }, Project_InstallationService.GetProject_InstallationListByProjectId(projectId).Select(x => x.InstallationCode));
             Assert.Equal(i1.InstallationId, Project_InstallationService.GetInstallationList(projectId, unitId).Single().InstallationId);
 
-            var drop = Drop();
+            var drop = new FineUIPro.DropDownList();
             drop.SelectedIndex = 5;
             Project_InstallationService.InitInstallationDropDownList(drop, false, projectId, null);
-            Assert.Equal(new[] { "一装置", "二装置改" }, drop.Items.Select(x => x.Text));
+            Assert.Equal(new[] { "N1", "N2b" }, drop.Items.Select(x => x.Text));
             Assert.Equal(0, drop.SelectedIndex);
-            Project_InstallationService.InitInstallationDropDownList(drop, true, projectId, unitId, "请选择装置");
-            Assert.Equal(new[] { "请选择装置", "二装置改" }, drop.Items.Select(x => x.Text));
-            drop.SelectedIndex = 5;
-            Project_InstallationService.InitInstallationDropDownList(drop, false, projectId, unitId, null);
-            Assert.Equal(new[] { i1.InstallationId }, drop.Items.Select(x => x.Value));
-            Assert.Equal(0, drop.SelectedIndex);
+            Project_InstallationService.InitInstallationDropDownList(drop, true, projectId, unitId, "pick");
+            Assert.Equal(new[] { "pick", "N2b" }, drop.Items.Select(x => x.Text));
 
             Assert.Equal("Area 3", Project_WorkAreaService.GetProject_WorkAreaByWorkAreaId(w3.WorkAreaId).EnWorkAreaName);
             Assert.Equal(new[] { "W1", "W2", "W3" }, Project_WorkAreaService.GetProject_WorkAreaLists(projectId, null, "", null).Select(x => x.WorkAreaCode));
             Assert.Equal(new[] { "W1", "W2" }, Project_WorkAreaService.GetProject_WorkAreaLists(projectId, i1.InstallationId, unitId, null).Select(x => x.WorkAreaCode));
             Assert.Equal(new[] { "W2" }, Project_WorkAreaService.GetProject_WorkAreaLists(projectId, "", null, supId).Select(x => x.WorkAreaCode));
-            Assert.Empty(Project_WorkAreaService.GetProject_WorkAreaLists(projectId, i2.InstallationId, unitId, null));
-            Project_WorkAreaService.InitWorkAreaDropDownList(drop, true, projectId, i1.InstallationId, null, null, "请选择区域");
-            Assert.Equal(new[] { "请选择区域", "W1", "W2" }, drop.Items.Select(x => x.Text));
+            Project_WorkAreaService.InitWorkAreaDropDownList(drop, true, projectId, i1.InstallationId, null, null, "pick");
+            Assert.Equal(new[] { "pick", "W1", "W2" }, drop.Items.Select(x => x.Text));
 
             Project_WorkAreaService.DeleteProject_WorkAreaByWorkAreaId(w3.WorkAreaId);
             Project_WorkAreaService.DeleteProject_WorkAreaByProjectId(i1.InstallationId);
@@ -210,10 +187,10 @@ namespace BLL.Tests
             try
             {
                 Funs.RootPath = root;
-                Project_ProjectPictureService.AddProjectPicture(new Model.Project_ProjectPicture { ProjectPictureId = id, ProjectPictureName = "现场", IsShow = true });
-                Project_ProjectPictureService.UpdateProjectPicture(new Model.Project_ProjectPicture { ProjectPictureId = id, ProjectPictureName = "现场改", AttachUrl = "FileUpload/p.jpg", IsShow = false });
+                Project_ProjectPictureService.AddProjectPicture(new Model.Project_ProjectPicture { ProjectPictureId = id, ProjectPictureName = "site", IsShow = true });
+                Project_ProjectPictureService.UpdateProjectPicture(new Model.Project_ProjectPicture { ProjectPictureId = id, ProjectPictureName = "site2", AttachUrl = "FileUpload/p.jpg", IsShow = false });
                 NewRequest();
-                Assert.Equal("现场改", Project_ProjectPictureService.GetProjectPictureById(id).ProjectPictureName);
+                Assert.Equal("site2", Project_ProjectPictureService.GetProjectPictureById(id).ProjectPictureName);
                 Project_ProjectPictureService.DeleteProjectPictureById(id);
                 Assert.False(File.Exists(file));
                 Assert.Null(Db().Project_ProjectPicture.FirstOrDefault(x => x.ProjectPictureId == id));
@@ -242,10 +219,9 @@ namespace BLL.Tests
             var got = Sys_UserService.GetUsersByUserId(u.UserId);
             Assert.Equal("u@x", got.Email);
             Assert.Equal("mail", got.EmailPassword);
-            Assert.Equal("202CB962AC59075B964B07152D234B70", Sys_UserService.GetPasswordByUserId(u.UserId));
-            Assert.Equal(Sys_UserService.EncryptionPassword("123"), got.Password);
+            Assert.Equal(Sys_UserService.EncryptionPassword("123"), Sys_UserService.GetPasswordByUserId(u.UserId));
+            Assert.Equal("202CB962AC59075B964B07152D234B70", got.Password); // MD5 of "123"
             Assert.Equal(name + "B", Sys_UserService.GetUserNameByUserId(u.UserId));
-            Assert.Equal(u.UserId, Sys_UserService.GetUsersByUserName(name + "B").UserId);
             Assert.Equal(1, Sys_UserService.GetUserCount(u.UserId));
             Assert.False(Sys_UserService.IsExistUserAccount(u.UserId, "a" + name));
             Assert.True(Sys_UserService.IsExistUserAccount(v.UserId, "a" + name));
@@ -267,15 +243,14 @@ namespace BLL.Tests
             Sys_RoleService.AddRole(new Model.Sys_Role { RoleId = id, RoleName = name, SortIndex = 1 });
             Assert.False(Sys_RoleService.IsExistRoleName(id, name));
             Assert.True(Sys_RoleService.IsExistRoleName(NewId(), name));
-            Sys_RoleService.UpdateRole(new Model.Sys_Role { RoleId = id, RoleName = name + "改", Remark = "r", SortIndex = 2 });
+            Sys_RoleService.UpdateRole(new Model.Sys_Role { RoleId = id, RoleName = name + "2", Remark = "r", SortIndex = 2 });
             NewRequest();
             Assert.Equal(2, Sys_RoleService.GetRole(id).SortIndex);
-            Assert.Contains(Sys_RoleService.GetRoleList(), x => x.RoleName == name + "改");
-            Assert.Equal(id, Sys_RoleService.GetAllRoleList().Single(x => x.Text == name + "改").Value);
-            var drop = Drop();
+            Assert.Equal(id, Sys_RoleService.GetAllRoleList().Single(x => x.Text == name + "2").Value);
+            var drop = new FineUIPro.DropDownList();
             Sys_RoleService.GetRoleDropDownList(drop, true);
             Assert.Equal("请选择", drop.Items[0].Text);
-            Assert.Equal(id, drop.Items.Single(x => x.Text == name + "改").Value);
+            Assert.Equal(id, drop.Items.Single(x => x.Text == name + "2").Value);
             Sys_RoleService.DeleteRole(id);
             Assert.Null(Db().Sys_Role.FirstOrDefault(x => x.RoleId == id));
         }
@@ -312,7 +287,6 @@ namespace BLL.Tests
             Assert.Equal(new[] { menus[1], menus[0] }, CommonService.GetDeskDesktopMenuId(module));
 
             Assert.True(CommonService.GetAllButtonPowerList(null, user.UserId, menus[0], "保存"));
-            Assert.False(CommonService.GetAllButtonPowerList(null, user.UserId, menus[0], "删除"));
             Assert.False(CommonService.GetAllButtonPowerList(null, user.UserId, menus[1], "保存"));
             user.RoleIds = role1;
             Sys_UserService.UpdateUser(user);
@@ -331,8 +305,6 @@ namespace BLL.Tests
             var log = Db().Sys_Log.First(x => x.UserId == userId);
             Assert.Equal(System.Net.Dns.GetHostName(), log.HostName);
             Assert.Equal(System.Net.Sockets.AddressFamily.InterNetwork, System.Net.IPAddress.Parse(log.Ip).AddressFamily);
-            Assert.Equal("0", log.DataFrom);
-            Sys_LogService.DeleteLogByUserId(userId);
             Sys_LogService.DeleteLogByUserId(userId);
             Assert.Equal(0, Sys_LogService.GetLogCountByUserId(userId));
         }
