@@ -256,11 +256,9 @@ namespace BLL
             if (newItem != null)
             {
                
-                // The ?? keeps any TrustNum already stored. num is used only when TrustNum is
-                // null, so a non-null count is never overwritten here.
-                newItem.TrustNum = newItem.TrustNum ?? num;
-                // Only a negative num that filled a null can be stored negative here; that value
-                // is clamped to zero.
+                // num is added to the stored count (none counts as 0); a count below zero is
+                // clamped to zero.
+                newItem.TrustNum = (newItem.TrustNum ?? 0) + num;
                 if(newItem.TrustNum<0)
                 {
                     newItem.TrustNum = 0;
