@@ -271,25 +271,10 @@ namespace BLL.Tests
             Email_PopService.AddEmail_Pop(new Model.Email_Pop { EmailID = NewId(), EmailFwq = "127.0.0.1", EmailDk = port.ToString(), EmailYx = "sender@test.local", EmailPass = "pw" });
         }
 
-        /// <summary>Decodes MIME encoded words (=?charset?B|Q?...?=) in a header text.</summary>
+        /// <summary>Decodes base64 MIME encoded words (=?charset?B?...?=), as Mono writes the subject.</summary>
         private static string Decode(string text)
         {
-            return Regex.Replace(text, @"=\?([^?]+)\?([BbQq])\?([^?]*)\?=\s*", m =>
-            {
-                Encoding encoding = Encoding.GetEncoding(m.Groups[1].Value);
-                if (m.Groups[2].Value.ToUpper() == "B")
-                {
-                    return encoding.GetString(Convert.FromBase64String(m.Groups[3].Value));
-                }
-                List<byte> bytes = new List<byte>();
-                string q = m.Groups[3].Value;
-                for (int i = 0; i < q.Length; i++)
-                {
-                    if (q[i] == '=') { bytes.Add(Convert.ToByte(q.Substring(i + 1, 2), 16)); i += 2; }
-                    else bytes.Add((byte)(q[i] == '_' ? ' ' : q[i]));
-                }
-                return encoding.GetString(bytes.ToArray());
-            });
+            return Regex.Replace(text, @"=\?([^?]+)\?[Bb]\?([^?]*)\?=", m => Encoding.GetEncoding(m.Groups[1].Value).GetString(Convert.FromBase64String(m.Groups[2].Value)));
         }
 
         /// <summary>Funs.RootPath pointed at a temp folder for ErrLog.txt, restored afterwards.</summary>
