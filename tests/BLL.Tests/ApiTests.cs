@@ -1,0 +1,194 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Model;
+using Xunit;
+
+namespace BLL.Tests
+{
+    /// <summary>Jobs 30-37: template files and the mobile API.</summary>
+    public class ApiTests : DbTest
+    {
+        static object Prop(object o, string name)
+        {
+            return o.GetType().GetProperty(name).GetValue(o, null);
+        }
+
+        [Fact]
+        public void TemplateFilesAreListedAsSortIndexAndTitleInSortOrder()
+        {
+            string a = NewId(), b = NewId();
+            using (var db = Db())
+            {
+                db.ExecuteCommand("INSERT INTO dbo.Template_Files (Id, FilePath, SortIndex, Title) VALUES ({0}, 'File/b.docx', 12, '试压包'), ({1}, 'File/a.docx', 3, '封面')", a, b);
+            }
+            var mine = ((IEnumerable)Common_ReportPrintService.TestPackageSelectPrint()).Cast<object>()
+                .Where(x => (string)Prop(x, "Id") == a || (string)Prop(x, "Id") == b).ToList();
+            Assert.Equal(new[] { "3-封面", "12-试压包" }, mine.Select(x => (string)Prop(x, "Title")));
+            Assert.Equal("File/a.docx", Prop(mine[0], "FilePath"));
+        }
+
+        [Fact]
+        public void UserLogsOnByAccountOrPhoneAndIsReadWithUnitAndProjectUnitType()
+        {
+            string unitId = NewId(), userId = NewId(), projectId = NewId(), account = "u" + NewId().Substring(0, 8), phone = "138" + NewId().Substring(0, 8);
+            using (var db = Db())
+            {
+                db.Base_Unit.InsertOnSubmit(new Base_Unit { UnitId = unitId, UnitName = "一公司", UnitTypeId = "2" });
+                db.Sys_User.InsertOnSubmit(new Sys_User { UserId = userId, Account = account, Phone = phone, UserName = "张三", UserCode = "Z1", RoleIds = "r1", UnitId = unitId, IsPost = true, Password = Sys_UserService.EncryptionPassword("pw1") });
+                db.Sys_User.InsertOnSubmit(new Sys_User { UserId = NewId(), Account = account + "x", UnitId = unitId, IsPost = false, Password = Sys_UserService.EncryptionPassword("pw1") });
+                db.Project_Unit.InsertOnSubmit(new Project_Unit { ProjectUnitId = NewId(), ProjectId = projectId, UnitId = unitId, UnitType = "1" });
+                db.SubmitChanges();
+            }
+            UserItem byAccount = APIUserService.UserLogOn(new UserItem { Account = account, Password = "pw1" });
+            Assert.Equal(userId, byAccount.UserId);
+            Assert.Equal("一公司", byAccount.UnitName);
+            Assert.Equal("r1", byAccount.RoleId);
+            Assert.Equal("1", byAccount.UserType);
+            Assert.Equal(userId, APIUserService.UserLogOn(new UserItem { Account = phone, Phone = phone, Password = "pw1" }).UserId);
+            Assert.Null(APIUserService.UserLogOn(new UserItem { Account = account, Password = "pw2" }));
+            Assert.Null(APIUserService.UserLogOn(new UserItem { Account = account + "x", Password = "pw1" }));
+
+            UserItem user = APIUserService.getUserByUserId(userId);
+            Assert.Equal("张三", user.UserName);
+            Assert.Equal("一公司", user.UnitName);
+            Assert.Equal("2", user.UnitType);
+
+            Assert.Equal("1", APIUserService.getUserInfo(projectId, unitId).BaseInfoName);
+            Assert.Null(APIUserService.getUserInfo(NewId(), unitId));
+        }
+
+        [Fact]
+        public void WelderLogsOnWithNameAndLastFourOfIdCardAndWeldersOfAUnitAreListed()
+        {
+            string projectId = NewId(), unitId = NewId(), welderId = NewId(), name = "焊工" + NewId().Substring(0, 6);
+            using (var db = Db())
+            {
+                db.Welder_Welder.InsertOnSubmit(new Welder_Welder { WelderId = welderId, WelderCode = "W01", WelderName = name, UnitId = unitId, ProjectId = projectId, IdentityCard = "37010219800101123X" });
+                db.Welder_Welder.InsertOnSubmit(new Welder_Welder { WelderId = NewId(), WelderCode = "W02", WelderName = "其他", UnitId = unitId, ProjectId = projectId });
+                db.Welder_ProjectWelder.InsertOnSubmit(new Welder_ProjectWelder { ProjectWelderId = NewId(), ProjectId = projectId, WelderId = welderId, UnitId = unitId });
+                db.SubmitChanges();
+            }
+            UserItem welder = APIWelderService.WelderLogOn(new UserItem { Account = name, Password = "123X", LoginProjectId = projectId });
+            Assert.Equal(welderId, welder.UserId);
+            Assert.Equal("W01", welder.UserCode);
+            Assert.Equal("3", welder.UserType);
+            Assert.Null(APIWelderService.WelderLogOn(new UserItem { Account = name, Password = "1234", LoginProjectId = projectId }));
+            Assert.Null(APIWelderService.WelderLogOn(new UserItem { Account = name, Password = "123X", LoginProjectId = NewId() }));
+
+            BaseInfoItem listed = APIWelderService.getWelderList(projectId, unitId).Single();
+            Assert.Equal(new[] { welderId, "W01", name }, new[] { listed.BaseInfoId, listed.BaseInfoCode, listed.BaseInfoName });
+        }
+
+        [Fact]
+        public void LookUpListsGiveProjectsWorkAreasPipelinesAndInstallations()
+        {
+            string area = NewId(), userId = NewId(), open = NewId(), closed = NewId(), other = NewId(), unitId = NewId(), instId = NewId(), waId = NewId();
+            using (var db = Db())
+            {
+                db.Base_Project.InsertOnSubmit(new Base_Project { ProjectId = open, ProjectCode = "P1", ProjectName = "一期", ProjectArea = area, IsClosed = false });
+                db.Base_Project.InsertOnSubmit(new Base_Project { ProjectId = closed, ProjectCode = "P2", ProjectName = "二期", ProjectArea = area, IsClosed = true });
+                db.Base_Project.InsertOnSubmit(new Base_Project { ProjectId = other, ProjectCode = "P3", ProjectArea = NewId(), IsClosed = false });
+                foreach (string p in new[] { open, open, closed, other })
+                    db.Project_User.InsertOnSubmit(new Project_User { ProjectUserId = NewId(), ProjectId = p, UserId = userId });
+                db.Project_Installation.InsertOnSubmit(new Project_Installation { InstallationId = instId, ProjectId = open, InstallationCode = "I1", InstallationName = "常减压" });
+                db.Project_WorkArea.InsertOnSubmit(new Project_WorkArea { WorkAreaId = waId, ProjectId = open, UnitId = unitId, InstallationId = instId, WorkAreaCode = "WA1", WorkAreaName = "一区" });
+                db.Project_WorkArea.InsertOnSubmit(new Project_WorkArea { WorkAreaId = NewId(), ProjectId = open, UnitId = NewId(), WorkAreaCode = "WA2" });
+                foreach (string code in new[] { "9", "10", "L-2" })
+                    db.Pipeline_Pipeline.InsertOnSubmit(new Pipeline_Pipeline { PipelineId = NewId(), ProjectId = open, WorkAreaId = waId, PipelineCode = code });
+                db.SubmitChanges();
+            }
+            BaseInfoItem project = APIBaseInfoService.getProjectList(userId, area).Single();
+            Assert.Equal(new[] { open, "P1", "一期" }, new[] { project.BaseInfoId, project.BaseInfoCode, project.BaseInfoName });
+            Assert.Equal(new[] { "P1", "P2" }, APIBaseInfoService.getProjectListByArea(area).Select(x => x.BaseInfoCode).OrderBy(x => x));
+            BaseInfoItem workArea = APIBaseInfoService.getWorkAreaList(open, unitId).Single();
+            Assert.Equal(new[] { waId, "WA1", "一区", instId }, new[] { workArea.BaseInfoId, workArea.BaseInfoCode, workArea.BaseInfoName, workArea.Remark });
+            Assert.Equal(new[] { "10", "9", "L-2" }, APIBaseInfoService.getPipeLineList(open, waId).Select(x => x.BaseInfoName));
+            BaseInfoItem installation = APIBaseInfoService.getInstallationList(open).Single();
+            Assert.Equal(new[] { instId, "I1", "常减压" }, new[] { installation.BaseInfoId, installation.BaseInfoCode, installation.BaseInfoName });
+        }
+
+        /// <summary>Joints on a pipeline: J1 free, J2 cancelled, J3 on a welding daily, J4 with IsCancel null, J5 already prefabricated.</summary>
+        static string[] MakeJoints(string projectId, string pipelineId)
+        {
+            string[] ids = Enumerable.Range(0, 5).Select(i => NewId()).ToArray();
+            using (var db = Db())
+            {
+                for (int i = 0; i < 5; i++)
+                    db.Pipeline_WeldJoint.InsertOnSubmit(new Pipeline_WeldJoint { WeldJointId = ids[i], PipelineId = pipelineId, WeldJointCode = "J" + (i + 1), IsCancel = i == 3 ? (bool?)null : i == 1, WeldingDailyId = i == 2 ? NewId() : null });
+                db.Pipeline_PreWeldingDaily.InsertOnSubmit(new Pipeline_PreWeldingDaily { PreWeldingDailyId = NewId(), WeldJointId = ids[4] });
+                db.SubmitChanges();
+            }
+            return ids;
+        }
+
+        [Fact]
+        public void FreeJointsExcludeCancelledWeldedAndPrefabricatedOnes()
+        {
+            string pipelineId = NewId();
+            string[] ids = MakeJoints(NewId(), pipelineId);
+            Assert.Equal(new[] { "J1", "J4" }, APIBaseInfoService.getWeldJointList(pipelineId).Select(x => x.BaseInfoCode));
+            Assert.Equal(ids[0], APIBaseInfoService.getWeldJointList(pipelineId)[0].BaseInfoId);
+            Assert.Empty(APIBaseInfoService.getWeldJointList(NewId()));
+        }
+
+        [Fact]
+        public void PrefabricationRecordsAreSavedOneOrAListAndTheirJointsAreNoLongerFree()
+        {
+            string projectId = NewId(), pipelineId = NewId(), welderId = NewId();
+            string[] ids = MakeJoints(projectId, pipelineId);
+            DateTime day = new DateTime(2026, 3, 2);
+            APIPreWeldingDailyService.SavePreWeldingDaily(new WeldJointItem { WeldJointId = ids[0], ProjectId = projectId, UnitId = "u1", WeldingDate = day, BackingWelderId = welderId, CoverWelderId = welderId, AttachUrl = "a.jpg" });
+            Assert.Equal(new[] { "J4" }, APIBaseInfoService.getWeldJointList(pipelineId).Select(x => x.BaseInfoCode));
+            using (var db = Db())
+            {
+                Pipeline_PreWeldingDaily saved = db.Pipeline_PreWeldingDaily.Single(x => x.WeldJointId == ids[0]);
+                Assert.Equal(new[] { projectId, "u1", welderId, "a.jpg" }, new[] { saved.ProjectId, saved.UnitId, saved.CoverWelderId, saved.AttachUrl });
+                Assert.Equal(day, saved.WeldingDate);
+            }
+
+            APIPreWeldingDailyService.SavePreWeldingDaily(new List<WeldJointItem> { new WeldJointItem { WeldJointId = ids[3], ProjectId = projectId }, new WeldJointItem { WeldJointId = ids[0], ProjectId = projectId } });
+            Assert.Empty(APIBaseInfoService.getWeldJointList(pipelineId));
+            using (var db = Db())
+                Assert.Equal(2, db.Pipeline_PreWeldingDaily.Count(x => x.WeldJointId == ids[0]));
+
+            // One transaction: a list whose second row fails stores none of its rows.
+            string lone = NewId();
+            Assert.ThrowsAny<Exception>(() => APIPreWeldingDailyService.SavePreWeldingDaily(new List<WeldJointItem> { new WeldJointItem { WeldJointId = lone }, new WeldJointItem { WeldJointId = lone, AttachUrl = new string('x', 2001) } }));
+            using (var db = Db())
+                Assert.Empty(db.Pipeline_PreWeldingDaily.Where(x => x.WeldJointId == lone));
+        }
+
+        [Fact]
+        public void CheckRecordsAreSavedReCheckedListedByAreaAndReadWithCheckerNames()
+        {
+            string area = NewId(), checker = NewId(), rechecker = NewId();
+            using (var db = Db())
+            {
+                db.Sys_User.InsertOnSubmit(new Sys_User { UserId = checker, UserName = "检查员" });
+                db.Sys_User.InsertOnSubmit(new Sys_User { UserId = rechecker, UserName = "复查员" });
+                db.SubmitChanges();
+            }
+            DateTime day = new DateTime(2026, 4, 1, 9, 30, 0);
+            APICheckService.SaveCheckInfo(new CheckItem { CheckId = "ignored", ProjectArea = area, CheckArea = "管廊", Checker = checker, CheckDate = day, CheckDef = "焊缝咬边", IsPass = false, CheckUrl = "c.jpg", Flag = "1" });
+            APICheckService.SaveCheckInfo(new CheckItem { ProjectArea = area, CheckArea = "罐区", Checker = checker, IsPass = true });
+            List<CheckItem> list = APICheckService.GetCheckList(area);
+            Assert.Equal(new[] { "管廊", "罐区" }, list.Select(x => x.CheckArea).OrderBy(x => x == "罐区"));
+            CheckItem first = list.Single(x => x.CheckArea == "管廊");
+            Assert.NotEqual("ignored", first.CheckId);
+            Assert.Equal("检查员", first.CheckName);
+            Assert.Equal(false, first.IsPass);
+            Assert.Equal(day, first.CheckDate);
+            Assert.Null(first.ReCheckName);
+
+            APICheckService.UpdateReCheckInfo(new CheckItem { CheckId = first.CheckId, ReChecker = rechecker, ReCheckDate = day.AddDays(2), ReCheckResult = "已整改", ReCheckUrl = "r.jpg" });
+            APICheckService.UpdateReCheckInfo(new CheckItem { CheckId = NewId(), ReChecker = rechecker });
+            CheckItem one = APICheckService.GetCheckInfo(first.CheckId);
+            Assert.Equal(new[] { "复查员", "已整改", "r.jpg", "焊缝咬边", "c.jpg", "1" }, new[] { one.ReCheckName, one.ReCheckResult, one.ReCheckUrl, one.CheckDef, one.CheckUrl, one.Flag });
+            Assert.Equal(day.AddDays(2), one.ReCheckDate);
+            Assert.Null(APICheckService.GetCheckInfo(NewId()));
+            Assert.Empty(APICheckService.GetCheckList(NewId()));
+        }
+    }
+}
