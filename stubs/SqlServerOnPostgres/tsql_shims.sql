@@ -57,6 +57,9 @@ CREATE OR REPLACE FUNCTION public.tsql_int_eq_bool(a integer, b boolean)
 RETURNS boolean LANGUAGE sql IMMUTABLE AS $$ SELECT (a <> 0) = b $$;
 CREATE OR REPLACE FUNCTION public.tsql_int_ne_bool(a integer, b boolean)
 RETURNS boolean LANGUAGE sql IMMUTABLE AS $$ SELECT (a <> 0) <> b $$;
+-- text = integer (varchar too): the text converted to integer, '' as 0, as SQL Server does.
+CREATE OR REPLACE FUNCTION public.tsql_text_eq_int(a text, b integer)
+RETURNS boolean LANGUAGE sql IMMUTABLE AS $$ SELECT CAST(CASE WHEN btrim(a) = '' THEN '0' ELSE a END AS integer) = b $$;
 
 DO $$
 DECLARE
@@ -64,7 +67,8 @@ DECLARE
     ['=',  'boolean', 'integer', 'public.tsql_bool_eq_int'],
     ['<>', 'boolean', 'integer', 'public.tsql_bool_ne_int'],
     ['=',  'integer', 'boolean', 'public.tsql_int_eq_bool'],
-    ['<>', 'integer', 'boolean', 'public.tsql_int_ne_bool']];
+    ['<>', 'integer', 'boolean', 'public.tsql_int_ne_bool'],
+    ['=',  'text',    'integer', 'public.tsql_text_eq_int']];
   i int;
 BEGIN
   FOR i IN 1 .. array_length(ops, 1) LOOP

@@ -190,5 +190,74 @@ namespace BLL.Tests
             Assert.Null(APICheckService.GetCheckInfo(NewId()));
             Assert.Empty(APICheckService.GetCheckList(NewId()));
         }
+    
+
+        static void Sql(string sql, params object[] args)
+        {
+            using (var db = Db())
+                db.ExecuteCommand(sql, args);
+        }
+
+        /// <summary>n first-pass NDE items (r of them repairs) on joints of a welder, in a point batch of a unit.</summary>
+        static void FirstChecks(string projectId, string welderId, string unitId, int n, int r)
+        {
+            Sql(@"INSERT INTO dbo.Batch_PointBatch (PointBatchId, ProjectId, UnitId) VALUES ({0}, {1}, {3});
+                  INSERT INTO dbo.Pipeline_WeldJoint (WeldJointId, ProjectId, CoverWelderId) SELECT {0} || g, {1}, {2} FROM generate_series(1, {4}) g;
+                  INSERT INTO dbo.Batch_PointBatchItem (PointBatchItemId, PointBatchId, WeldJointId, PointState, PointDate) SELECT {0} || g, {0}, {0} || g, '1', {6} FROM generate_series(1, {4}) g;
+                  INSERT INTO dbo.Batch_BatchTrustItem (TrustBatchItemId, PointBatchItemId, WeldJointId) SELECT {0} || g, {0} || g, {0} || g FROM generate_series(1, {4}) g;
+                  INSERT INTO dbo.Batch_NDEItem (NDEItemID, TrustBatchItemId, CheckResult) SELECT {0} || g, {0} || g, CASE WHEN g <= {5} THEN '2' ELSE '1' END FROM generate_series(1, {4}) g;",
+                NewId(), projectId, welderId, unitId, n, r, DateTime.Now);
+        }
+
+        /// <summary>A project of the area with one welder and one unit (type 5), n first-pass items of which r are repairs.</summary>
+        static void ProjectWithChecks(string area, string code, string welderCode, string unitName, int n, int r)
+        {
+            string projectId = NewId(), welderId = NewId(), unitId = NewId();
+            Sql(@"INSERT INTO dbo.Base_Project (ProjectId, ProjectCode, ProjectArea) VALUES ({0}, {1}, {2});
+                  INSERT INTO dbo.Welder_Welder (WelderId, WelderCode, WelderName) VALUES ({3}, {4}, '焊工');
+                  INSERT INTO dbo.Welder_ProjectWelder (ProjectWelderId, ProjectId, WelderId) VALUES ({3}, {0}, {3});
+                  INSERT INTO dbo.Base_Unit (UnitId, UnitName) VALUES ({5}, {6});
+                  INSERT INTO dbo.Project_Unit (ProjectUnitId, ProjectId, UnitId, UnitType) VALUES ({5}, {0}, {5}, '5');",
+                projectId, code, area, welderId, welderCode, unitId, unitName);
+            FirstChecks(projectId, welderId, unitId, n, r);
+        }
+
+        [Fact]
+        public void PushListsGiveOpenTrustsOfTheUsersProjectsAndPassRatesAtOrUnder96()
+        {
+            string userId = NewId(), mine = NewId(), others = NewId(), hot1 = NewId(), hot2 = NewId(), hot3 = NewId(), trust1 = NewId(), trust2 = NewId();
+            DateTime day = new DateTime(2026, 5, 6);
+            Sql(@"INSERT INTO dbo.Base_Project (ProjectId, ProjectCode, IsClosed) VALUES ({0}, 'H1', false), ({1}, 'H2', false);
+                  INSERT INTO dbo.Project_User (ProjectUserId, ProjectId, UserId) VALUES ({0}, {0}, {2});
+                  INSERT INTO dbo.HotProess_Trust (HotProessTrustId, ProjectId, HotProessTrustNo, ProessDate) VALUES ({3}, {0}, 'RCL-01', {8}), ({4}, {0}, 'RCL-02', {8}), ({5}, {0}, 'RCL-03', {8}), ({6}, {1}, 'RCL-04', {8});
+                  INSERT INTO dbo.HotProess_TrustItem (HotProessTrustItemId, HotProessTrustId, IsPass) VALUES ({3} || 'a', {3}, true), ({3} || 'b', {3}, NULL), ({4} || 'a', {4}, false), ({6}, {6}, NULL);
+                  INSERT INTO dbo.Batch_BatchTrust (TrustBatchId, TrustBatchCode, TrustDate, ProjectId) VALUES ({6}, 'WT-01', {8}, {0}), ({7}, 'WT-02', {8}, {0}), ({3}, 'WT-03', {8}, {1});
+                  INSERT INTO dbo.Batch_NDE (NDEID, TrustBatchId, ProjectId) VALUES ({7}, {7}, {0});",
+                mine, others, userId, hot1, hot2, hot3, NewId(), trust2, day);
+            BaseInfoItem hot = APIMessagePushService.GetPushHotTrust(userId).Single();
+            Assert.Equal(new[] { "H1", "RCL-01", day.ToString() }, new[] { hot.BaseInfoId, hot.BaseInfoCode, hot.BaseInfoName });
+            BaseInfoItem ndt = APIMessagePushService.GetPushNDTTrust(userId).Single();
+            Assert.Equal(new[] { "H1", "WT-01", day.ToString() }, new[] { ndt.BaseInfoId, ndt.BaseInfoCode, ndt.BaseInfoName });
+
+            string area = NewId();
+            ProjectWithChecks(area, "A1", "W25", "一公司", 25, 1);
+            ProjectWithChecks(area, "A2", "W100", "二公司", 100, 3);
+            BaseInfoItem welder = APIMessagePushService.GetWelderOnePassRateWarning(area).Single();
+            Assert.Equal(new[] { "A1", "W25(焊工)", "一次合格率：96.0%" }, new[] { welder.BaseInfoId, welder.BaseInfoCode, welder.BaseInfoName });
+            BaseInfoItem unit = APIMessagePushService.GetUnitOnePassRateWarning(area).Single();
+            Assert.Equal(new[] { "A1", "一公司", "一次合格率：96.0%" }, new[] { unit.BaseInfoId, unit.BaseInfoCode, unit.BaseInfoName });
+        }
+
+        [Fact]
+        public void PassRateIsRoundedToOneDecimalBeforeTheComparison()
+        {
+            string area = NewId();
+            ProjectWithChecks(area, "B1", "W101", "三公司", 101, 4);  // 96.04 -> 96.0, listed
+            ProjectWithChecks(area, "B2", "W76", "四公司", 76, 3);    // 96.05 -> 96.1, not listed
+            ProjectWithChecks(area, "B3", "W74", "五公司", 74, 3);    // 95.95 -> 95.9, listed
+            Assert.Equal(new[] { "W101(焊工):一次合格率：96.0%", "W74(焊工):一次合格率：95.9%" },
+                APIMessagePushService.GetWelderOnePassRateWarning(area).Select(x => x.BaseInfoCode + ":" + x.BaseInfoName).OrderBy(x => x));
+            Assert.Equal(new[] { "三公司", "五公司" }, APIMessagePushService.GetUnitOnePassRateWarning(area).Select(x => x.BaseInfoCode).OrderBy(x => x == "五公司"));
+        }
     }
 }
