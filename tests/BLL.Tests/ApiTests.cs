@@ -259,5 +259,62 @@ namespace BLL.Tests
                 APIMessagePushService.GetWelderOnePassRateWarning(area).Select(x => x.BaseInfoCode + ":" + x.BaseInfoName).OrderBy(x => x));
             Assert.Equal(new[] { "三公司", "五公司" }, APIMessagePushService.GetUnitOnePassRateWarning(area).Select(x => x.BaseInfoCode).OrderBy(x => x == "五公司"));
         }
+    
+
+        [Fact]
+        public void ReportsGiveWelderPerformancePipelinesWorkloadAndRtFilms()
+        {
+            string area = NewId(), p = NewId(), q = NewId(), k = NewId(), rt = NewId(), ut = NewId();
+            DateTime twoDays = DateTime.Now.AddDays(-2), tenDays = DateTime.Now.AddDays(-10), yesterday = DateTime.Now.AddDays(-1);
+            // Project R1: pipeline L-100 (WA1) with J1 4 welded two days ago, J2 6 welded ten days ago, J3 2.5 open;
+            // L-200 (WA2) with J4 3 open. Welder W9 covers J1 and J2. RT trust items on J1 (2 films) and J2 (3 films),
+            // NDE: J1 passed and submitted yesterday, J2 a repair not submitted; J3 expanded. A UT trust item on J4.
+            // Project R2: one joint of 8 welded yesterday.
+            Sql(@"INSERT INTO dbo.Base_Project (ProjectId, ProjectCode, ProjectArea) VALUES ({0}, 'R1', {2}), ({1}, 'R2', {2});
+                  INSERT INTO dbo.Base_Unit (UnitId, UnitName) VALUES ({3}, '安装公司');
+                  INSERT INTO dbo.Welder_Welder (WelderId, WelderCode, WelderName, UnitId, WelderLevel) VALUES ({3}, 'W9', '李四', {3}, '高级');
+                  INSERT INTO dbo.Welder_ProjectWelder (ProjectWelderId, ProjectId, WelderId, UnitId) VALUES ({3}, {0}, {3}, {3});
+                  INSERT INTO dbo.Project_WorkArea (WorkAreaId, ProjectId, WorkAreaCode) VALUES ({3} || 'A1', {0}, 'WA1'), ({3} || 'A2', {0}, 'WA2');
+                  INSERT INTO dbo.Pipeline_Pipeline (PipelineId, ProjectId, UnitId, WorkAreaId, PipelineCode) VALUES ({3} || 'L1', {0}, {3}, {3} || 'A1', 'L-100'), ({3} || 'L2', {0}, {3}, {3} || 'A2', 'L-200');
+                  INSERT INTO dbo.Pipeline_WeldingDaily (WeldingDailyId, WeldingDate) VALUES ({3} || 'D1', {6}), ({3} || 'D2', {7}), ({3} || 'D3', {8});
+                  INSERT INTO dbo.Pipeline_WeldJoint (WeldJointId, ProjectId, PipelineId, Size, CoverWelderId, WeldingDailyId) VALUES
+                      ({3} || 'J1', {0}, {3} || 'L1', 4, {3}, {3} || 'D1'), ({3} || 'J2', {0}, {3} || 'L1', 6, {3}, {3} || 'D2'),
+                      ({3} || 'J3', {0}, {3} || 'L1', 2.5, {3}, NULL), ({3} || 'J4', {0}, {3} || 'L2', 3, NULL, NULL), ({3} || 'J5', {1}, NULL, 8, NULL, {3} || 'D3');
+                  INSERT INTO dbo.Batch_PointBatchItem (PointBatchItemId, WeldJointId, PointState, PointDate) VALUES
+                      ({3} || 'J1', {3} || 'J1', '1', {6}), ({3} || 'J2', {3} || 'J2', '1', {6}), ({3} || 'J3', {3} || 'J3', '2', {6});
+                  INSERT INTO dbo.Base_DetectionType (DetectionTypeId, SysType) VALUES ({4}, '射线检测'), ({5}, '超声检测');
+                  INSERT INTO dbo.Batch_BatchTrust (TrustBatchId, ProjectId, DetectionTypeId) VALUES ({4}, {0}, {4}), ({5}, {0}, {5});
+                  INSERT INTO dbo.Batch_BatchTrustItem (TrustBatchItemId, TrustBatchId, PointBatchItemId, WeldJointId, FilmNum) VALUES
+                      ({3} || 'J1', {4}, {3} || 'J1', {3} || 'J1', 2), ({3} || 'J2', {4}, {3} || 'J2', {3} || 'J2', 3), ({3} || 'J4', {5}, NULL, {3} || 'J4', 1);
+                  INSERT INTO dbo.Batch_NDE (NDEID, TrustBatchId, ProjectId) VALUES ({4}, {4}, {0});
+                  INSERT INTO dbo.Batch_NDEItem (NDEItemID, NDEID, TrustBatchItemId, DetectionTypeId, CheckResult, SubmitDate) VALUES
+                      ({3} || 'N1', {4}, {3} || 'J1', {4}, '1', {8}), ({3} || 'N2', {4}, {3} || 'J2', {4}, '2', NULL);",
+                p, q, area, k, rt, ut, twoDays, tenDays, yesterday);
+
+            WelderPerformanceItem w = APIReportQueryService.GetWelderPerformanceByWelderCode(p, "W9");
+            Assert.Equal(new[] { "李四", "安装公司", "高级", "2/10.00", "2", "50.0%", "5", "2", "40.0%", "1", "1" },
+                new[] { w.WelderName, w.UnitName, w.WelderLevel, w.TotalJotDin, w.OneCheckJotNum, w.OnePassRate, w.OneCheckTotalFilm, w.OneCheckPassFilm, w.PassfilmRate, w.RepairJotNum, w.ExpandJotNum });
+            Assert.Equal(1, w.OneCheckPassJotNum);
+            Assert.Null(APIReportQueryService.GetWelderPerformanceByWelderCode(q, "W9"));
+
+            List<PipeLineQueryItem> lines = APIReportQueryService.GetPipeLineInfo(p, null, null);
+            Assert.Equal(new[] { "L-100", "L-200" }, lines.Select(x => x.PipelineCode));
+            PipeLineQueryItem l1 = lines[0];
+            Assert.Equal(new[] { "安装公司", "WA1", twoDays.ToString("yyyy-MM-dd"), "3", "2", "66.7%", "12.50", "10.00", "80.0%", "5", "2", "40.0%", "2", "100.0%", "1", "0", "0" },
+                new[] { l1.UnitName, l1.WorkAreaCode, l1.Maxdate, l1.TotalJot, l1.FinishedJot, l1.FinisedRate, l1.TotalDI, l1.FinishedDin, l1.FinishedDinRate, l1.TotalFilm, l1.PassFilm, l1.PassRate, l1.TrustJot, l1.TrustRate, l1.ExtJot, l1.RepairJot, l1.CutJot });
+            Assert.Equal(new[] { "", "1", "0", "0.0%" }, new[] { lines[1].Maxdate, lines[1].TotalJot, lines[1].FinishedJot, lines[1].FinisedRate });
+            Assert.Equal("L-100", APIReportQueryService.GetPipeLineInfo(p, k + "A1", null).Single().PipelineCode);
+            Assert.Equal("L-200", APIReportQueryService.GetPipeLineInfo(p, "", "200").Single().PipelineCode);
+            Assert.Empty(APIReportQueryService.GetPipeLineInfo(p, k + "A1", "200"));
+
+            List<WorkloadItem> load = APIReportQueryService.GetWeldWorkload(area, null).OrderBy(x => x.ProjectCode).ToList();
+            Assert.Equal(new[] { "R1 15.50 10.00 5.50 4.00", "R2 8.00 8.00 0.00 8.00" }, load.Select(x => string.Join(" ", x.ProjectCode, x.TotalNum, x.FinishedNum, x.RemainNum, x.LateOneWeekNum)));
+            Assert.Equal("R2", APIReportQueryService.GetWeldWorkload(area, q).Single().ProjectCode);
+
+            WorkloadItem film = APIReportQueryService.GetWeldNdtFilm(area, null).Single();
+            Assert.Equal("R1 2 1 1 1", string.Join(" ", film.ProjectCode, film.TotalNum, film.FinishedNum, film.RemainNum, film.LateOneWeekNum));
+            Assert.Single(APIReportQueryService.GetWeldNdtFilm(area, p));
+            Assert.Empty(APIReportQueryService.GetWeldNdtFilm(area, q));
+        }
     }
 }
