@@ -36,6 +36,8 @@ namespace BLL.Tests
         [InlineData(10, 799, 1)]
         [InlineData(10, 900, 2)]
         [InlineData(10, 1799, 3)]
+        [InlineData(20, 500, 2)]
+        [InlineData(20, 1000, 3)]
         [InlineData(20, 1200, 4)]
         [InlineData(20, 1600, 5)]
         [InlineData(20, 1800, null)]
