@@ -39,12 +39,7 @@ namespace BLL
         /// </summary>
         public static int getIntValue(string strSql)
         {
-            using (DbConnection connection = Model.HJGLDB.CreateConnection(Funs.ConnString))
-            using (DbCommand command = CreateCommand(connection, strSql, CommandType.Text, null))
-            {
-                connection.Open();
-                return Convert.ToInt32(command.ExecuteScalar());
-            }
+            return Convert.ToInt32(GetScalar(strSql, CommandType.Text, null));
         }
 
         /// <summary>
@@ -59,11 +54,16 @@ namespace BLL
                 new SqlParameter("@projectId", projectId),
                 new SqlParameter("@prefix", prefix)
             };
+            return Convert.ToString(GetScalar(procName, CommandType.StoredProcedure, parameters));
+        }
+
+        private static object GetScalar(string text, CommandType type, SqlParameter[] parameters)
+        {
             using (DbConnection connection = Model.HJGLDB.CreateConnection(Funs.ConnString))
-            using (DbCommand command = CreateCommand(connection, procName, CommandType.StoredProcedure, parameters))
+            using (DbCommand command = CreateCommand(connection, text, type, parameters))
             {
                 connection.Open();
-                return Convert.ToString(command.ExecuteScalar());
+                return command.ExecuteScalar();
             }
         }
 

@@ -111,16 +111,7 @@ namespace SqlServerOnPostgres
         readonly PgSqlParameterCollection parameters = new PgSqlParameterCollection();
         PgSqlConnection connection;
         PgSqlTransaction transaction;
-        NpgsqlCommand running;
         int timeout = 30;
-
-        public PgSqlCommand() { }
-
-        public PgSqlCommand(string commandText, PgSqlConnection connection)
-        {
-            CommandText = commandText;
-            this.connection = connection;
-        }
 
         public override string CommandText { get; set; }
         public override CommandType CommandType { get; set; } = CommandType.Text;
@@ -171,43 +162,27 @@ namespace SqlServerOnPostgres
 
         public override void Prepare() { }
 
-        public override void Cancel()
-        {
-            var cmd = running;
-            if (cmd != null) cmd.Cancel();
-        }
+        public override void Cancel() { }
 
         public override int ExecuteNonQuery()
         {
-            using (var cmd = BuildCommand())
-            {
-                running = cmd;
-                try { return cmd.ExecuteNonQuery(); }
-                finally { running = null; }
-            }
+            using (var cmd = BuildCommand()) return cmd.ExecuteNonQuery();
         }
 
         public override object ExecuteScalar()
         {
-            using (var cmd = BuildCommand())
-            {
-                running = cmd;
-                try { return cmd.ExecuteScalar(); }
-                finally { running = null; }
-            }
+            using (var cmd = BuildCommand()) return cmd.ExecuteScalar();
         }
 
         protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)
         {
             var cmd = BuildCommand();
-            running = cmd;
             try
             {
                 return new PgSqlDataReader(cmd.ExecuteReader(behavior), cmd);
             }
             catch
             {
-                running = null;
                 cmd.Dispose();
                 throw;
             }
@@ -270,12 +245,6 @@ namespace SqlServerOnPostgres
             name = name ?? "";
             return name.StartsWith("@", StringComparison.Ordinal) || name.StartsWith(":", StringComparison.Ordinal)
                 ? name.Substring(1) : name;
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            running = null;
-            base.Dispose(disposing);
         }
     }
 
