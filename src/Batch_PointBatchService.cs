@@ -338,7 +338,7 @@ namespace BLL
                 string weldJointCode = pipeWeldJoint.WeldJointCode;
                 string newCode = weldJointCode;
                 string firstCode = weldJointCode;
-                string lastCode = string.Empty;
+                string lastCode = weldJointCode;
                 int len = weldJointCode.Length;
                 // This reverses the repair suffix. "W12R2" becomes "W12R1", and "W12R1" or "W12R"
                 // becomes "W12".
@@ -359,13 +359,11 @@ namespace BLL
                         }
                         else
                         {
-                            lastCode = firstCode;
+                            lastCode = firstCode + charCode.Substring(0, a);
                         }
                     }                    
                 }               
-                // lastCode starts empty and is only set inside the R branch. So a code of length 2
-                // or less, or one whose last two characters hold no R, is saved as an empty
-                // string.
+                // A code of length 2 or less, or one whose last two characters hold no R, is kept.
                 pipeWeldJoint.WeldJointCode = lastCode;
                 db.SubmitChanges();
             }

@@ -176,6 +176,15 @@ namespace BLL.Tests
             Assert.Equal("W12R1", JointCode(jointId));
             Batch_PointBatchService.CancelRepairJointNo(jointId);
             Assert.Equal("W12", JointCode(jointId));
+            Batch_PointBatchService.CancelRepairJointNo(jointId);
+            Assert.Equal("W12", JointCode(jointId));
+            string repairedId = AddJoint(pipelineId, "W1R9");
+            Batch_PointBatchService.UpdateNewRepairJointNo(repairedId);
+            Batch_PointBatchService.CancelRepairJointNo(repairedId);
+            Assert.Equal("W1R10", JointCode(repairedId));
+            string bareRId = AddJoint(pipelineId, "W12R");
+            Batch_PointBatchService.CancelRepairJointNo(bareRId);
+            Assert.Equal("W12", JointCode(bareRId));
 
             string itemId = NewId();
             Batch_PointBatchItemService.AddPointBatchItem(new Batch_PointBatchItem { PointBatchItemId = itemId, PointBatchId = NewId(), WeldJointId = jointId });
