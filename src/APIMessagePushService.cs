@@ -200,7 +200,7 @@ namespace BLL
 			                             GROUP BY jot.ProjectId, point.UnitId) AS oneCheckRepair 
 										 ON oneCheckRepair.UnitId = pUnit.UnitId AND oneCheckRepair.ProjectId=pUnit.ProjectId
 
-                             WHERE  CHARINDEX(pUnit.UnitType,'5')>0
+                             WHERE  CHARINDEX('5',pUnit.UnitType)>0
 							        AND ISNULL(oneCheck.OneCheckJotNum,0)>0
 									AND pro.ProjectArea=@ProjectArea
 	                                AND (CAST((CASE ISNULL(oneCheck.OneCheckJotNum,0) WHEN 0 THEN 0 

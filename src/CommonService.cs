@@ -53,7 +53,7 @@ namespace BLL
             {
                 if (getProject.IsClosed == true && getMenu.MenuModule == "3")
                 {
-                    jurisdiction = false;
+                    return false;
                 }
             }
 

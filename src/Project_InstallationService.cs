@@ -138,8 +138,7 @@ namespace BLL
             var installationList = (from x in Funs.DB.Project_Installation
                                     join y in Funs.DB.Project_WorkArea on x.InstallationId equals y.InstallationId
                                     where x.ProjectId == projectId && y.UnitId == unitId
-                                    orderby x.InstallationCode
-                                    select x).Distinct().ToList();
+                                    select x).Distinct().OrderBy(x => x.InstallationCode).ToList();
             return installationList;
         }
 

@@ -28,11 +28,12 @@ namespace BLL
             newUnit.UnitId = unit.UnitId;
             newUnit.ProjectId = unit.ProjectId;
             newUnit.UnitType = unit.UnitType;
-            // OutTime, ProjectRange and WelderQueIsUse are not copied on insert; they are only set
-            // through UpdateProject_Unit.
             newUnit.WorkAreaId = unit.WorkAreaId;
             newUnit.InTime = unit.InTime;
+            newUnit.OutTime = unit.OutTime;
+            newUnit.ProjectRange = unit.ProjectRange;
             newUnit.Phone = unit.Phone;
+            newUnit.WelderQueIsUse = unit.WelderQueIsUse;
            
             db.Project_Unit.InsertOnSubmit(newUnit);
             db.SubmitChanges();

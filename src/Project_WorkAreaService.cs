@@ -29,8 +29,6 @@ namespace BLL
         /// <param name="setWorkArea">添加项</param>
         public static void AddProject_WorkArea(Model.Project_WorkArea setWorkArea)
         {
-            // EnWorkAreaName is not copied on insert, although the update method does set it, so a
-            // new work area starts without it.
             Model.Project_WorkArea newWorkArea = new Model.Project_WorkArea
             {
                 WorkAreaId = setWorkArea.WorkAreaId,
@@ -38,6 +36,7 @@ namespace BLL
                 InstallationId = setWorkArea.InstallationId,
                 WorkAreaCode = setWorkArea.WorkAreaCode,
                 WorkAreaName = setWorkArea.WorkAreaName,
+                EnWorkAreaName = setWorkArea.EnWorkAreaName,
                 UnitId = setWorkArea.UnitId,
                 SupervisorUnitId = setWorkArea.SupervisorUnitId,
                 Remark = setWorkArea.Remark

@@ -33,9 +33,6 @@ namespace BLL
         public static void AddWelderQualifiedProject(Welder_WelderQualify item)
         {
             HJGLDB db = Funs.DB;
-            // Only these fields are copied into a fresh entity. Welding method, material,
-            // location, thickness and size values are left unset on insert, although the update
-            // writes them.
             Welder_WelderQualify welderqua = new Welder_WelderQualify
             {
                 WelderQualifiedProjectId = item.WelderQualifiedProjectId,
@@ -44,6 +41,12 @@ namespace BLL
                 LimitDate = item.LimitDate,
                 CertificateNo = item.CertificateNo,
                 CheckDate = item.CheckDate,
+                WeldingMethodId = item.WeldingMethodId,
+                MaterialType = item.MaterialType,
+                MaterialTypeName = item.MaterialTypeName,
+                WeldingLocationId = item.WeldingLocationId,
+                ThicknessMax = item.ThicknessMax,
+                SizesMin = item.SizesMin,
                 WeldType = item.WeldType,
                 ExamProject = item.ExamProject,
                 IsPass = item.IsPass,

@@ -196,6 +196,7 @@ namespace BLL.Tests
             ProjectWithChecks(area, "B1", "W101", "三公司", 101, 4);  // 96.04 -> 96.0, listed
             ProjectWithChecks(area, "B2", "W76", "四公司", 76, 3);    // 96.05 -> 96.1, not listed
             ProjectWithChecks(area, "B3", "W74", "五公司", 74, 3);    // 95.95 -> 95.9, listed
+            Sql("UPDATE dbo.Project_Unit SET UnitType = '3,5' WHERE ProjectId IN (SELECT ProjectId FROM dbo.Base_Project WHERE ProjectArea = {0} AND ProjectCode = 'B3')", area);
             Assert.Equal(new[] { "W101(焊工):一次合格率：96.0%", "W74(焊工):一次合格率：95.9%" },
                 APIMessagePushService.GetWelderOnePassRateWarning(area).Select(x => x.BaseInfoCode + ":" + x.BaseInfoName).OrderBy(x => x));
             Assert.Equal(new[] { "三公司", "五公司" }, APIMessagePushService.GetUnitOnePassRateWarning(area).Select(x => x.BaseInfoCode).OrderBy(x => x == "五公司"));

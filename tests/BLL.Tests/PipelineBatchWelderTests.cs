@@ -343,7 +343,7 @@ namespace BLL.Tests
         {
             string welderId = NewId();
             var q1 = new Welder_WelderQualify { WelderQualifiedProjectId = NewId(), WelderId = welderId, QualifiedProjectCode = "GTAW-1", CheckDate = new DateTime(2026, 1, 1), IsPass = false };
-            var q2 = new Welder_WelderQualify { WelderQualifiedProjectId = NewId(), WelderId = welderId, QualifiedProjectCode = "SMAW-1" };
+            var q2 = new Welder_WelderQualify { WelderQualifiedProjectId = NewId(), WelderId = welderId, QualifiedProjectCode = "SMAW-1", WeldingMethodId = "SMAW", SizesMin = 25m };
             WelderQualifiedService.AddWelderQualifiedProject(q1);
             WelderQualifiedService.AddWelderQualifiedProject(q2);
             Assert.True(WelderQualifiedService.IsInQualifiedProject(welderId, "GTAW-1"));
@@ -356,6 +356,8 @@ namespace BLL.Tests
             var stored = WelderQualifiedService.GetWelderQualifiedProjectById(q1.WelderQualifiedProjectId);
             Assert.Equal(new object[] { "GTAW-2", "碳钢", new DateTime(2026, 1, 1) }, new object[] { stored.QualifiedProjectCode, stored.MaterialType, stored.CheckDate });
             Assert.True(WelderQualifiedService.IsInQualifiedProject(welderId, "GTAW-2"));
+            stored = WelderQualifiedService.GetWelderQualifiedProjectById(q2.WelderQualifiedProjectId);
+            Assert.Equal(new object[] { "SMAW", 25m }, new object[] { stored.WeldingMethodId, stored.SizesMin });
 
             WelderQualifiedService.DeleteWelderQualifiedProjectByWelderQualifiedProjectId(q2.WelderQualifiedProjectId);
             Assert.Null(WelderQualifiedService.GetWelderQualifiedProjectById(q2.WelderQualifiedProjectId));

@@ -75,13 +75,13 @@ namespace BLL.Tests
             Base_UnitService.AddUnit(a);
             Base_UnitService.AddUnit(b);
             Project_UnitService.AddProject_Unit(new Model.Project_Unit { ProjectUnitId = "ignored", ProjectId = projectId, UnitId = b.UnitId, UnitType = "1" });
-            Project_UnitService.AddProject_Unit(new Model.Project_Unit { ProjectId = projectId, UnitId = a.UnitId, UnitType = "2", Phone = "110" });
+            Project_UnitService.AddProject_Unit(new Model.Project_Unit { ProjectId = projectId, UnitId = a.UnitId, UnitType = "2", Phone = "110", ProjectRange = "A区" });
             Project_UnitService.AddProject_Unit(new Model.Project_Unit { ProjectId = projectId, UnitId = NewId(), UnitType = "1" });
             NewRequest();
 
             var pu = Project_UnitService.GetProject_UnitByProjectIdUnitId(projectId, a.UnitId);
             Assert.NotEqual("ignored", Project_UnitService.GetProject_UnitByProjectIdUnitId(projectId, b.UnitId).ProjectUnitId);
-            Assert.Equal("110", Project_UnitService.GetProject_UnitByProjectUnitId(pu.ProjectUnitId).Phone);
+            Assert.Equal("110 A区", Project_UnitService.GetProject_UnitByProjectUnitId(pu.ProjectUnitId).Phone + " " + pu.ProjectRange);
             Assert.Equal(3, Project_UnitService.GetProjectUnitByProjectId(projectId).Count);
             Assert.Equal(new[] { a.UnitId, b.UnitId }, Project_UnitService.GetProjectUnitList(projectId).Select(x => x.UnitId));
             Assert.Equal(b.UnitId, Project_UnitService.GetProjectUnitAndTypeList(projectId, "1").Single().UnitId);
@@ -138,7 +138,7 @@ namespace BLL.Tests
             Project_InstallationService.AddProject_Installation(i2);
             i1.InstallationName = "N2b";
             Project_InstallationService.UpdateProject_Installation(i1);
-            Project_WorkAreaService.AddProject_WorkArea(new Model.Project_WorkArea { WorkAreaId = NewId(), ProjectId = projectId, InstallationId = i1.InstallationId, UnitId = unitId, WorkAreaCode = "W2", SupervisorUnitId = supId });
+            Project_WorkAreaService.AddProject_WorkArea(new Model.Project_WorkArea { WorkAreaId = NewId(), ProjectId = projectId, InstallationId = i1.InstallationId, UnitId = unitId, WorkAreaCode = "W2", EnWorkAreaName = "Area 2", SupervisorUnitId = supId });
             Project_WorkAreaService.AddProject_WorkArea(new Model.Project_WorkArea { WorkAreaId = NewId(), ProjectId = projectId, InstallationId = i1.InstallationId, UnitId = unitId, WorkAreaCode = "W1" });
             var w3 = new Model.Project_WorkArea { WorkAreaId = NewId(), ProjectId = projectId, InstallationId = i2.InstallationId, UnitId = NewId(), WorkAreaCode = "W3" };
             Project_WorkAreaService.AddProject_WorkArea(w3);
@@ -162,7 +162,7 @@ namespace BLL.Tests
             Assert.Equal("Area 3", Project_WorkAreaService.GetProject_WorkAreaByWorkAreaId(w3.WorkAreaId).EnWorkAreaName);
             Assert.Equal(new[] { "W1", "W2", "W3" }, Project_WorkAreaService.GetProject_WorkAreaLists(projectId, null, "", null).Select(x => x.WorkAreaCode));
             Assert.Equal(new[] { "W1", "W2" }, Project_WorkAreaService.GetProject_WorkAreaLists(projectId, i1.InstallationId, unitId, null).Select(x => x.WorkAreaCode));
-            Assert.Equal(new[] { "W2" }, Project_WorkAreaService.GetProject_WorkAreaLists(projectId, "", null, supId).Select(x => x.WorkAreaCode));
+            Assert.Equal(new[] { "W2 Area 2" }, Project_WorkAreaService.GetProject_WorkAreaLists(projectId, "", null, supId).Select(x => x.WorkAreaCode + " " + x.EnWorkAreaName));
             Project_WorkAreaService.InitWorkAreaDropDownList(drop, true, projectId, i1.InstallationId, null, null, "pick");
             Assert.Equal(new[] { "pick", "W1", "W2" }, drop.Items.Select(x => x.Text));
 
@@ -293,6 +293,10 @@ namespace BLL.Tests
             Assert.False(CommonService.GetAllButtonPowerList(null, user.UserId, menus[0], "保存"));
             string gly = Db().Sys_User.First(x => x.Account == "gly").UserId;
             Assert.True(CommonService.GetAllButtonPowerList(null, gly, menus[1], "删除"));
+            // A closed project denies module 3's buttons to everyone.
+            using (var db = Db())
+                db.ExecuteCommand("INSERT INTO dbo.Sys_Menu (MenuId, MenuModule) VALUES ({0}, '3'); INSERT INTO dbo.Base_Project (ProjectId, IsClosed) VALUES ({0}, true)", btn);
+            Assert.False(CommonService.GetAllButtonPowerList(btn, gly, btn, "删除"));
         }
 
         [Fact]
