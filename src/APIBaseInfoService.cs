@@ -155,12 +155,12 @@ namespace BLL
             using (HJGLDB db = new HJGLDB(Funs.ConnString))
             {
                 // Installations of the one project, keyed by InstallationId with code and name.
-                return Funs.DB.Project_Installation.Where(x => x.ProjectId == projectId).OrderBy(x => x.InstallationCode).Select(x => new BaseInfoItem
+                return Funs.DB.Project_Installation.Where(x => x.ProjectId == projectId).Select(x => new BaseInfoItem
                 {
                     BaseInfoId = x.InstallationId,
                     BaseInfoCode = x.InstallationCode,
                     BaseInfoName = x.InstallationName
-                }).Distinct().ToList();
+                }).Distinct().OrderBy(x => x.BaseInfoCode).ToList();
             }
         }
     }

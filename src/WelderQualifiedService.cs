@@ -58,7 +58,7 @@ namespace BLL
 
         /// <summary>
         /// Does nothing when the ID is not found. WelderId is overwritten too, so an entry can move
-        /// to another welder; CheckDate is kept.
+        /// to another welder.
         /// </summary>
         public static void UpdateWelderQualifiedProject(Welder_WelderQualify welderQualifiedProject)
         {
@@ -75,6 +75,7 @@ namespace BLL
                 q.WeldingLocationId = welderQualifiedProject.WeldingLocationId;
                 q.ThicknessMax = welderQualifiedProject.ThicknessMax;
                 q.SizesMin = welderQualifiedProject.SizesMin;
+                q.CheckDate = welderQualifiedProject.CheckDate;
                 q.LimitDate = welderQualifiedProject.LimitDate;
                 q.MaterialTypeName = welderQualifiedProject.MaterialTypeName;
                 q.WeldType = welderQualifiedProject.WeldType;

@@ -351,10 +351,11 @@ namespace BLL.Tests
 
             q1.QualifiedProjectCode = "GTAW-2";
             q1.MaterialType = "碳钢";
+            q1.CheckDate = new DateTime(2026, 2, 1);
             WelderQualifiedService.UpdateWelderQualifiedProject(q1);
             NewRequest();
             var stored = WelderQualifiedService.GetWelderQualifiedProjectById(q1.WelderQualifiedProjectId);
-            Assert.Equal(new object[] { "GTAW-2", "碳钢", new DateTime(2026, 1, 1) }, new object[] { stored.QualifiedProjectCode, stored.MaterialType, stored.CheckDate });
+            Assert.Equal(new object[] { "GTAW-2", "碳钢", new DateTime(2026, 2, 1) }, new object[] { stored.QualifiedProjectCode, stored.MaterialType, stored.CheckDate });
             Assert.True(WelderQualifiedService.IsInQualifiedProject(welderId, "GTAW-2"));
             stored = WelderQualifiedService.GetWelderQualifiedProjectById(q2.WelderQualifiedProjectId);
             Assert.Equal(new object[] { "SMAW", 25m }, new object[] { stored.WeldingMethodId, stored.SizesMin });
