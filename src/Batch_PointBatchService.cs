@@ -282,26 +282,24 @@ namespace BLL
                 string firstCode = weldJointCode;
                 string lastCode = string.Empty;
                 int len = weldJointCode.Length;
-                // Only the last two characters are checked for an "R" suffix. For example, "W12R1"
-                // becomes "W12R2", and "W12" becomes "W12R1". Codes of two characters or fewer
-                // always get "R1" appended.
+                // The "R" suffix is looked for in the last two characters, or before a number of
+                // two or more digits. For example, "W12R1" becomes "W12R2", "W1R10" becomes
+                // "W1R11", and "W12" becomes "W12R1". Codes of two characters or fewer always get
+                // "R1" appended.
                 if (len > 2)
                 {
-                    newCode = weldJointCode.Substring(len - 2);
-                    firstCode = weldJointCode.Substring(0, len - 2);
+                    int r = weldJointCode.LastIndexOf("R");
+                    int cut = r > 0 && r < len - 2 && weldJointCode.Substring(r + 1).All(char.IsDigit) ? r : len - 2;
+                    newCode = weldJointCode.Substring(cut);
+                    firstCode = weldJointCode.Substring(0, cut);
                     int a = newCode.LastIndexOf("R");
                     if (a >= 0)
                     {
                         string charCode = string.Empty;
                         charCode = newCode.Substring(0, a + 1);
-                        // intCode is whatever follows the R within the last two characters, so it
-                        // is at most one digit.
                         string intCode = newCode.Substring(a + 1);
                         if (!string.IsNullOrEmpty(intCode))
                         {
-                            // The suffix only grows within the last two characters. "W1R9" becomes
-                            // "W1R10", and a later call on that code sees "10" with no R, so it
-                            // appends another R1.
                             intCode = (Convert.ToInt32(intCode) + 1).ToString();
                         }
                         else
@@ -344,8 +342,10 @@ namespace BLL
                 // becomes "W12".
                 if (len > 2)
                 {
-                    newCode = weldJointCode.Substring(len - 2);
-                    firstCode = weldJointCode.Substring(0, len - 2);
+                    int r = weldJointCode.LastIndexOf("R");
+                    int cut = r > 0 && r < len - 2 && weldJointCode.Substring(r + 1).All(char.IsDigit) ? r : len - 2;
+                    newCode = weldJointCode.Substring(cut);
+                    firstCode = weldJointCode.Substring(0, cut);
                     int a = newCode.LastIndexOf("R");
                     if (a >= 0)
                     {
@@ -363,7 +363,7 @@ namespace BLL
                         }
                     }                    
                 }               
-                // A code of length 2 or less, or one whose last two characters hold no R, is kept.
+                // A code of length 2 or less, or one with no R suffix, is kept.
                 pipeWeldJoint.WeldJointCode = lastCode;
                 db.SubmitChanges();
             }

@@ -181,7 +181,7 @@ namespace BLL.Tests
             string repairedId = AddJoint(pipelineId, "W1R9");
             Batch_PointBatchService.UpdateNewRepairJointNo(repairedId);
             Batch_PointBatchService.CancelRepairJointNo(repairedId);
-            Assert.Equal("W1R10", JointCode(repairedId));
+            Assert.Equal("W1R9", JointCode(repairedId));
             string bareRId = AddJoint(pipelineId, "W12R");
             Batch_PointBatchService.CancelRepairJointNo(bareRId);
             Assert.Equal("W12", JointCode(bareRId));
