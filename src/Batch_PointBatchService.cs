@@ -288,8 +288,7 @@ namespace BLL
                 // "R1" appended.
                 if (len > 2)
                 {
-                    int r = weldJointCode.LastIndexOf("R");
-                    int cut = r > 0 && r < len - 2 && weldJointCode.Substring(r + 1).All(char.IsDigit) ? r : len - 2;
+                    int cut = RepairSuffixStart(weldJointCode);
                     newCode = weldJointCode.Substring(cut);
                     firstCode = weldJointCode.Substring(0, cut);
                     int a = newCode.LastIndexOf("R");
@@ -324,6 +323,16 @@ namespace BLL
         }
 
         /// <summary>
+        /// 返修后缀起始位置：末两位，或 R 后两位以上数字时从该 R 起
+        /// </summary>
+        private static int RepairSuffixStart(string weldJointCode)
+        {
+            int len = weldJointCode.Length;
+            int r = weldJointCode.LastIndexOf("R");
+            return r > 0 && r < len - 2 && weldJointCode.Substring(r + 1).All(char.IsDigit) ? r : len - 2;
+        }
+
+        /// <summary>
         /// 取消返修，处理返修焊口编号
         /// </summary>
         /// <param name="WeldJointId"></param>
@@ -342,8 +351,7 @@ namespace BLL
                 // becomes "W12".
                 if (len > 2)
                 {
-                    int r = weldJointCode.LastIndexOf("R");
-                    int cut = r > 0 && r < len - 2 && weldJointCode.Substring(r + 1).All(char.IsDigit) ? r : len - 2;
+                    int cut = RepairSuffixStart(weldJointCode);
                     newCode = weldJointCode.Substring(cut);
                     firstCode = weldJointCode.Substring(0, cut);
                     int a = newCode.LastIndexOf("R");
