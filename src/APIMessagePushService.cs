@@ -33,19 +33,19 @@ namespace BLL
                 new SqlParameter("@ProjectId", projectId )
             };
             DataTable dt = SQLHelper.GetDataTableRunText(strSql, parameter.ToArray());
-            List<Model.BaseInfoItem> transitionTypes = new List<Model.BaseInfoItem>();
+            List<Model.BaseInfoItem> items = new List<Model.BaseInfoItem>();
             foreach (DataRow row in dt.Rows)
             {
-                Model.BaseInfoItem transitionType = new Model.BaseInfoItem();
+                Model.BaseInfoItem item = new Model.BaseInfoItem();
                 // BaseInfoItem fields carry other data here: Id holds the project code, Code the
                 // trust number and Name the date.
-                transitionType.BaseInfoId = row["ProjectCode"].ToString();      // 项目编号
-                transitionType.BaseInfoCode = row["HotProessTrustNo"].ToString();      // 热处理编号
-                transitionType.BaseInfoName = row["ProessDate"].ToString(); //热处理日期
-                transitionTypes.Add(transitionType);
+                item.BaseInfoId = row["ProjectCode"].ToString();      // 项目编号
+                item.BaseInfoCode = row["HotProessTrustNo"].ToString();      // 热处理编号
+                item.BaseInfoName = row["ProessDate"].ToString(); //热处理日期
+                items.Add(item);
             }
 
-            return transitionTypes;
+            return items;
         }
 
         #endregion
@@ -69,17 +69,17 @@ namespace BLL
                 new SqlParameter("@ProjectId", projectId )
             };
             DataTable dt = SQLHelper.GetDataTableRunText(strSql, parameter.ToArray());
-            List<Model.BaseInfoItem> transitionTypes = new List<Model.BaseInfoItem>();
+            List<Model.BaseInfoItem> items = new List<Model.BaseInfoItem>();
             foreach (DataRow row in dt.Rows)
             {
-                Model.BaseInfoItem transitionType = new Model.BaseInfoItem();
-                transitionType.BaseInfoId = row["ProjectCode"].ToString();      // 项目编号
-                transitionType.BaseInfoCode = row["TrustBatchCode"].ToString();      // 委托单编号
-                transitionType.BaseInfoName = row["TrustDate"].ToString(); //委托日期
-                transitionTypes.Add(transitionType);
+                Model.BaseInfoItem item = new Model.BaseInfoItem();
+                item.BaseInfoId = row["ProjectCode"].ToString();      // 项目编号
+                item.BaseInfoCode = row["TrustBatchCode"].ToString();      // 委托单编号
+                item.BaseInfoName = row["TrustDate"].ToString(); //委托日期
+                items.Add(item);
             }
 
-            return transitionTypes;
+            return items;
         }
 
         #endregion
@@ -145,20 +145,20 @@ namespace BLL
                 new SqlParameter("@ProjectArea", projectArea )
             };
             DataTable dt = SQLHelper.GetDataTableRunText(strSql, parameter.ToArray());
-            List<Model.BaseInfoItem> transitionTypes = new List<Model.BaseInfoItem>();
+            List<Model.BaseInfoItem> items = new List<Model.BaseInfoItem>();
             foreach (DataRow row in dt.Rows)
             {
-                Model.BaseInfoItem transitionType = new Model.BaseInfoItem();
-                transitionType.BaseInfoId = row["ProjectCode"].ToString();  //项目编码
-                transitionType.BaseInfoCode = row["Welder"].ToString();     //焊工
+                Model.BaseInfoItem item = new Model.BaseInfoItem();
+                item.BaseInfoId = row["ProjectCode"].ToString();  //项目编码
+                item.BaseInfoCode = row["Welder"].ToString();     //焊工
                 // The label is added here, so BaseInfoName always begins with it, even if passRate
                 // is empty.
-                transitionType.BaseInfoName = "一次合格率：" + row["passRate"].ToString(); //一次合格率
+                item.BaseInfoName = "一次合格率：" + row["passRate"].ToString(); //一次合格率
 
-                transitionTypes.Add(transitionType);
+                items.Add(item);
             }
 
-            return transitionTypes;
+            return items;
         }
 
         /// <summary>
@@ -210,18 +210,18 @@ namespace BLL
                 new SqlParameter("@ProjectArea", projectArea )
             };
             DataTable dt = SQLHelper.GetDataTableRunText(strSql, parameter.ToArray());
-            List<Model.BaseInfoItem> transitionTypes = new List<Model.BaseInfoItem>();
+            List<Model.BaseInfoItem> items = new List<Model.BaseInfoItem>();
             foreach (DataRow row in dt.Rows)
             {
-                Model.BaseInfoItem transitionType = new Model.BaseInfoItem();
-                transitionType.BaseInfoId = row["ProjectCode"].ToString();  //项目编码
-                transitionType.BaseInfoCode = row["UnitName"].ToString();   //施工单位
-                transitionType.BaseInfoName = "一次合格率：" + row["passRate"].ToString(); //一次合格率
+                Model.BaseInfoItem item = new Model.BaseInfoItem();
+                item.BaseInfoId = row["ProjectCode"].ToString();  //项目编码
+                item.BaseInfoCode = row["UnitName"].ToString();   //施工单位
+                item.BaseInfoName = "一次合格率：" + row["passRate"].ToString(); //一次合格率
 
-                transitionTypes.Add(transitionType);
+                items.Add(item);
             }
 
-            return transitionTypes;
+            return items;
         }
 
         #endregion

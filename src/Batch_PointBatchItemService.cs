@@ -173,16 +173,16 @@ namespace BLL
         public static void UpdateWelderFirst(string pointBatchItemId, bool? welderFirst)
         {
             Model.HJGLDB db = Funs.DB;
-            Model.Batch_PointBatchItem grooveTrust = db.Batch_PointBatchItem.FirstOrDefault(e => e.PointBatchItemId == pointBatchItemId);
-            grooveTrust.IsWelderFirst = welderFirst;
+            Model.Batch_PointBatchItem pointBatchItem = db.Batch_PointBatchItem.FirstOrDefault(e => e.PointBatchItemId == pointBatchItemId);
+            pointBatchItem.IsWelderFirst = welderFirst;
             db.SubmitChanges();
         }
 
         public static void UpdatePipelineFirst(string pointBatchItemId, bool? pipelineFirst)
         {
             Model.HJGLDB db = Funs.DB;
-            Model.Batch_PointBatchItem grooveTrust = db.Batch_PointBatchItem.FirstOrDefault(e => e.PointBatchItemId == pointBatchItemId);
-            grooveTrust.IsPipelineFirst = pipelineFirst;
+            Model.Batch_PointBatchItem pointBatchItem = db.Batch_PointBatchItem.FirstOrDefault(e => e.PointBatchItemId == pointBatchItemId);
+            pointBatchItem.IsPipelineFirst = pipelineFirst;
             db.SubmitChanges();
         }
 
@@ -193,8 +193,8 @@ namespace BLL
         public static void UpdateIsCompletedPoint(string pointBatchItemId, bool? isCompleted)
         {
             Model.HJGLDB db = Funs.DB;
-            Model.Batch_PointBatchItem grooveTrust = db.Batch_PointBatchItem.FirstOrDefault(e => e.PointBatchItemId == pointBatchItemId);
-            grooveTrust.IsCompletedPoint = isCompleted;
+            Model.Batch_PointBatchItem pointBatchItem = db.Batch_PointBatchItem.FirstOrDefault(e => e.PointBatchItemId == pointBatchItemId);
+            pointBatchItem.IsCompletedPoint = isCompleted;
             db.SubmitChanges();
         }
 

@@ -60,8 +60,8 @@ namespace BLL
             var userJur = Sys_UserService.GetUsersByUserId(userId);
             if (userJur != null)
             {
-                string role = userJur.Account;//登录用户账号
-                if (role == "gly")
+                string account = userJur.Account;//登录用户账号
+                if (account == "gly")
                 {
                     jurisdiction = true;
                 }
@@ -71,10 +71,10 @@ namespace BLL
                     string userRoleId = userJur.RoleIds;//从数据库中得到用户的角色ID
                     if (!string.IsNullOrEmpty(userRoleId))
                     {
-                        string[] roleIds2 = userRoleId.Split('|');
-                        for (int i = 0; i < roleIds2.Length; i++)//集合循环得到登录用户的角色权限
+                        string[] roleIds = userRoleId.Split('|');
+                        for (int i = 0; i < roleIds.Length; i++)//集合循环得到登录用户的角色权限
                         {
-                            string roleId = roleIds2[i];
+                            string roleId = roleIds[i];
                             var getRolePower = from x in db.Sys_RolePower where x.MenuId == menuId && x.RoleId == roleId select x;//拿到角色对应的菜单权限
                             if (getRolePower.Count() > 0 && !string.IsNullOrEmpty(getRolePower.First().ButtonToMenus))
                             {

@@ -40,23 +40,23 @@ namespace BLL
         public static bool IsExistPipelineCode(string pipelineCode, string workAreaId, string PipelineId)
         {
             Model.HJGLDB db = Funs.DB;
-            Model.Pipeline_Pipeline repairRecord = null;
+            Model.Pipeline_Pipeline pipeline = null;
             if (!string.IsNullOrEmpty(PipelineId))
             {
                 // When editing, the pipeline's own row is excluded, so saving an unchanged code is
                 // not reported as a duplicate.
-                repairRecord = Funs.DB.Pipeline_Pipeline.FirstOrDefault(x => x.PipelineCode == pipelineCode && x.WorkAreaId == workAreaId && x.PipelineId != PipelineId);
+                pipeline = Funs.DB.Pipeline_Pipeline.FirstOrDefault(x => x.PipelineCode == pipelineCode && x.WorkAreaId == workAreaId && x.PipelineId != PipelineId);
             }
             else
             {
                 // On insert, any row with the same code in the same work area counts; the same
                 // code in another work area is allowed.
-                repairRecord = Funs.DB.Pipeline_Pipeline.FirstOrDefault(x => x.PipelineCode == pipelineCode && x.WorkAreaId == workAreaId);
+                pipeline = Funs.DB.Pipeline_Pipeline.FirstOrDefault(x => x.PipelineCode == pipelineCode && x.WorkAreaId == workAreaId);
             }
 
             // Null or empty codes are compared as given, so the caller must validate the code
             // first.
-            if (repairRecord != null)
+            if (pipeline != null)
             {
                 return true;
             }
@@ -312,12 +312,12 @@ namespace BLL
             Model.Pipeline_Pipeline pipeline = db.Pipeline_Pipeline.FirstOrDefault(e => e.PipelineId == pipelineId);
             // The weld joint query is deferred and runs only when the delete is submitted, after
             // the null check passes.
-            var pipelineManages= db.Pipeline_WeldJoint.Where(e => e.PipelineId == pipelineId);
+            var weldJoints= db.Pipeline_WeldJoint.Where(e => e.PipelineId == pipelineId);
             if (pipeline != null)
             {
                 // Joints are queued for deletion before the pipeline so child rows go first when
                 // this context submits.
-                db.Pipeline_WeldJoint.DeleteAllOnSubmit(pipelineManages);
+                db.Pipeline_WeldJoint.DeleteAllOnSubmit(weldJoints);
                 // 删除检测类型
                 Pipeline_PipelineDetectionTypeService.DeletePipelineDetectionTypeByPipelineId(pipelineId);
                 // 删除管线

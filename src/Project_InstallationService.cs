@@ -30,13 +30,13 @@ namespace BLL
         public static string GetProject_InstallationNameByInstallationId(string strInstallationId)
         {
             // Empty string, not null, for an unknown id so callers can bind the result directly.
-            string rhInstallationname = string.Empty;
+            string installationName = string.Empty;
             Model.Project_Installation Installation = Funs.DB.Project_Installation.FirstOrDefault(e => e.InstallationId == strInstallationId);
             if (Installation != null)
             {
-                rhInstallationname = Installation.InstallationName;
+                installationName = Installation.InstallationName;
             }
-            return rhInstallationname;
+            return installationName;
         }
 
         /// <summary>
@@ -107,10 +107,10 @@ namespace BLL
         {
             Model.HJGLDB db = Funs.DB;
             // Counts first so an empty project does not trigger a submit.
-            var rh = db.Project_Installation.Where(x => x.ProjectId == strProjectId);
-            if (rh.Count() > 0)
+            var installations = db.Project_Installation.Where(x => x.ProjectId == strProjectId);
+            if (installations.Count() > 0)
             {
-                db.Project_Installation.DeleteAllOnSubmit(rh);
+                db.Project_Installation.DeleteAllOnSubmit(installations);
                 db.SubmitChanges();
             }
         }

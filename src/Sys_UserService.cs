@@ -24,19 +24,19 @@ namespace BLL
             bool isSuccess = false;
             //检测登录信息是否存在
             var getUser = from x in Funs.DB.Sys_User where x.Account == account select x;
-            List<Model.Sys_User> getUser1 = null;
+            List<Model.Sys_User> validUsers = null;
             if (getUser.Count() > 0)
             {               
-                getUser1 = (from x in Funs.DB.Sys_User
-                           where x.Account == account && x.IsPost == true && x.Password == EncryptionPassword(password)
-                           select x).ToList();
+                validUsers = (from x in Funs.DB.Sys_User
+                             where x.Account == account && x.IsPost == true && x.Password == EncryptionPassword(password)
+                             select x).ToList();
 
                 //状态信息提示            
-                if (getUser1.Any())
+                if (validUsers.Any())
                 {
                     FormsAuthentication.SetAuthCookie(account, false);
 
-                    Model.Sys_User user = getUser1.First();
+                    Model.Sys_User user = validUsers.First();
                     user.LoginProjectArea = projectArea;
                     page.Session["CurrUser"] = user;          
                    
