@@ -1,4 +1,4 @@
-using AspNet = System.Web.UI.WebControls;
+using System.Web.UI.WebControls;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
@@ -116,21 +116,16 @@ namespace BLL
             // null diameter fails every comparison and yields null, as does any diameter under 500
             // or at 1800 and above. Example: rate 10 with diameter 900 falls in 800–1600 and gives
             // 2 films; rate 20 with diameter 1200 gives 4.
-            int adjustedMaxDia = 500;
-            int adjustedMaxDia_1 = 1600;
-            int adjustedMaxDia_2 = 1800;
-            int adjustedMaxDia_3 = 800;
-            int adjustedMaxDia_4 = 1200;
             int? filmNum = null;
 
             // Only rates 5, 10 and 20 give a count; any other value, or null, returns null.
             if (detectionRateValue == 5)
             {
-                if (dia >= adjustedMaxDia && dia < adjustedMaxDia_1)
+                if (dia >= 500 && dia < 1600)
                 {
                     filmNum = 1;
                 }
-                else if (dia >= adjustedMaxDia_1 && dia < adjustedMaxDia_2)
+                else if (dia >= 1600 && dia < 1800)
                 {
                     filmNum = 2;
                 }
@@ -138,34 +133,34 @@ namespace BLL
             }
             else if (detectionRateValue == 10)
             {
-                if (dia >= adjustedMaxDia && dia < adjustedMaxDia_3)
+                if (dia >= 500 && dia < 800)
                 {
                     filmNum = 1;
                 }
-                else if (dia >= adjustedMaxDia_3 && dia < adjustedMaxDia_1)
+                else if (dia >= 800 && dia < 1600)
                 {
                     filmNum = 2;
                 }
-                else if (dia >= adjustedMaxDia_1 && dia < adjustedMaxDia_2)
+                else if (dia >= 1600 && dia < 1800)
                 {
                     filmNum = 3;
                 }
             }
             else if (detectionRateValue == 20)
             {
-                if (dia >= adjustedMaxDia && dia < adjustedMaxDia_3)
+                if (dia >= 500 && dia < 800)
                 {
                     filmNum = 2;
                 }
-                else if (dia >= adjustedMaxDia_3 && dia < adjustedMaxDia_4)
+                else if (dia >= 800 && dia < 1200)
                 {
                     filmNum = 3;
                 }
-                else if (dia >= adjustedMaxDia_4 && dia < adjustedMaxDia_1)
+                else if (dia >= 1200 && dia < 1600)
                 {
                     filmNum = 4;
                 }
-                else if (dia >= adjustedMaxDia_1 && dia < adjustedMaxDia_2)
+                else if (dia >= 1600 && dia < 1800)
                 {
                     filmNum = 5;
                 }
