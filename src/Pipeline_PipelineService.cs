@@ -39,7 +39,6 @@ namespace BLL
         /// <returns></returns>
         public static bool IsExistPipelineCode(string pipelineCode, string workAreaId, string PipelineId)
         {
-            Model.HJGLDB db = Funs.DB;
             Model.Pipeline_Pipeline pipeline = null;
             if (!string.IsNullOrEmpty(PipelineId))
             {

@@ -121,8 +121,7 @@ namespace BLL
         /// <returns></returns>
         public static List<Model.Project_Installation> GetProject_InstallationListByProjectId(string strProjectId)
         {
-            var q = Funs.DB.Project_Installation.Where(x => x.ProjectId == strProjectId).OrderBy(x => x.InstallationCode).ToList();
-            return q;
+            return Funs.DB.Project_Installation.Where(x => x.ProjectId == strProjectId).OrderBy(x => x.InstallationCode).ToList();
         }
         /// <summary>
         /// 获取所有装置

@@ -32,8 +32,7 @@ namespace BLL
         public static Model.Project_User GetProject_UserByProjectIdUserId(string projectId, string userId)
         {
             // With duplicate memberships for one user, one arbitrary row is returned.
-            Model.Project_User User = Funs.DB.Project_User.FirstOrDefault(x => x.ProjectId == projectId && x.UserId == userId );
-            return User;
+            return Funs.DB.Project_User.FirstOrDefault(x => x.ProjectId == projectId && x.UserId == userId );
         }
 
         public static void DeleteProject_UserByProjectId(string projectId, string unitId)

@@ -58,8 +58,7 @@ namespace BLL
         {
             // Loads all matching rows into memory only to count them.
             var lists = Funs.DB.Sys_Log.Where(x => x.UserId == userId).ToList();
-            int count = lists.Count;
-            return count;
+            return lists.Count;
         }
 
         /// <summary>

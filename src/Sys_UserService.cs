@@ -106,8 +106,7 @@ namespace BLL
         /// <returns>密文字符串</returns>
         public static string EncryptionPassword(string password)
         {
-            string encryptPwd = FormsAuthentication.HashPasswordForStoringInConfigFile(password, "MD5"); //使用MD5加密方式加密密码
-            return encryptPwd;
+            return FormsAuthentication.HashPasswordForStoringInConfigFile(password, "MD5"); //使用MD5加密方式加密密码
         }
 
         /// <summary>

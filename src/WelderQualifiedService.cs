@@ -32,7 +32,6 @@ namespace BLL
         // Insert logic for entities
         public static void AddWelderQualifiedProject(Welder_WelderQualify item)
         {
-            HJGLDB db = Funs.DB;
             Welder_WelderQualify welderqua = new Welder_WelderQualify
             {
                 WelderQualifiedProjectId = item.WelderQualifiedProjectId,

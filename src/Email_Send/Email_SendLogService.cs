@@ -32,8 +32,7 @@ namespace BLL.Email_Send
         /// </summary>
         public static  List<Model.Email_SendLog> GetEmail_SendLogList()
         {
-            var list = Funs.DB.Email_SendLog.OrderByDescending(x => x.CreateTime).ToList();
-            return list;
+            return Funs.DB.Email_SendLog.OrderByDescending(x => x.CreateTime).ToList();
         }
         public static Model.Email_SendLog GetEmail_SendLog(string EmailID)
         {
