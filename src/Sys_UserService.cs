@@ -38,7 +38,7 @@ namespace BLL
 
                     Model.Sys_User user = validUsers.First();
                     user.LoginProjectArea = projectArea;
-                    page.Session["CurrUser"] = user;          
+                    page.Session[SessionName.CurrUser] = user;          
                    
                     //写入Cookie信息
                     if (rememberMe == true)
