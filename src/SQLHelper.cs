@@ -15,7 +15,7 @@ namespace BLL
         /// </summary>
         public static string GetNewID(Type type)
         {
-            return Guid.NewGuid().ToString();
+            return Funs.GetNewID();
         }
 
         /// <summary>
